@@ -1,0 +1,9 @@
+namespace Solvelin.AppModules.MapoMatModule
+{
+	public enum ReportMode
+	{
+		Default,
+		Info,
+		Biotopes
+	}
+}

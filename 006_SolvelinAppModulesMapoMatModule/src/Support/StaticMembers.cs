@@ -1,0 +1,7 @@
+namespace Solvelin.AppModules.MapoMatModule.Support
+{
+	static class StaticMembers
+	{
+		internal static GISKernelHandler GISKernelHandler;
+	}
+}

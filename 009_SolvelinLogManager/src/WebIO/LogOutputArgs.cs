@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace Solvelin.LogManager.WebIO
+{
+    [DataContract]
+    public class LogOutputArgs
+    {
+    }
+}

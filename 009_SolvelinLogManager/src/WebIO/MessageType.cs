@@ -1,0 +1,8 @@
+namespace Solvelin.LogManager.WebIO
+{
+    public enum MessageType
+    {
+        Message = 0,
+        Error = 1,
+    }
+}

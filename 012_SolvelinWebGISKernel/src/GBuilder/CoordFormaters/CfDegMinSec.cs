@@ -1,0 +1,61 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace Solvelin.WebGIS.Kernel.GBuilder.CoordFormaters
+{
+    /// <summary>
+    /// Formátuje hodnotu souřadnice na výstupu i vstupu jako Degrees Minutes Seconds (0°3'50.6436")
+    /// </summary>
+    public class CfDegMinSec : ICoordFormater
+    {
+        //#### constants ##########################################
+
+        private Regex _RegexCheck = new Regex(@"^[ ]*[0-9]+[ ]*°[ ]*[0-9]+[ ]*'[ ]*[0-9]+[,.]?[0-9]*[ ]*('')?[""]?$");
+        private Regex _RegexSplit = new Regex(@"[°'""]");
+
+        //#### propeties ##########################################
+        // private local
+
+        // implementace interface ICoordFormater
+        /// <summary>
+        /// Formátovací vypis čísla v daném formátu.
+        /// </summary>
+        public string Format { get; set; }
+        /// <summary>
+        /// Informační popis:
+        /// °'"
+        /// </summary>
+        public string Description { get; set; }
+
+        // **** methods ****
+
+        /// <summary>
+        /// Stringová podoba čísla
+        /// </summary>
+        /// <param name="Value">The value.</param>
+        public string ValueToString(double Value)
+        {
+            return Value.ToDegMinSec("{0}°{1}'{2:0.0000}\"");
+        }
+        /// <summary>
+        /// Převede string na double hodnotu.
+        /// </summary>
+        /// <param name="Value">The value.</param>
+        /// <returns>double</returns>
+        public double ValueToDouble(String Value)
+        {
+            double val = double.NaN;
+            if (_RegexCheck.IsMatch(Value))
+            {
+                val = CoordHelper.TryParseDegMinSec(Value, _RegexSplit);
+            }
+
+            return val;
+        }
+
+        public CfDegMinSec()
+        {
+            Description = @"°'""";
+        }
+    }
+}

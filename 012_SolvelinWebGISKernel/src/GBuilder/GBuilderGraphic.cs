@@ -1,0 +1,11 @@
+using ESRI.ArcGIS.Client;
+
+namespace Solvelin.WebGIS.Kernel.GBuilder
+{
+    public class GBuilderGraphic : Graphic
+    {
+        public GBuilderGraphic()
+        {
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using ESRI.ArcGIS.Client.Geometry;
+
+namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
+{
+}

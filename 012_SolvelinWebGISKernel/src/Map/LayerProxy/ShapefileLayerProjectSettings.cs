@@ -1,0 +1,13 @@
+using System;
+
+namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
+{
+    public class ShapeFileLayerProjectSettings
+    {
+        public String FileName { get; set; }
+        public String LayerName { get; set; }
+        public Boolean Visibility { get; set; }
+        public Double Opacity { get; set; }
+        public String ColorHex { get; set; }
+    }
+}

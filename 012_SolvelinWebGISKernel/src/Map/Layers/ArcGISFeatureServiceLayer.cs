@@ -1,0 +1,14 @@
+using ESRI.ArcGIS.Client;
+
+namespace Solvelin.WebGIS.Kernel.Map.Layers
+{
+    public class ArcGISFeatureServiceLayer : FeatureLayer
+    {
+        public ArcGISFeatureServiceLayer()
+        {
+         
+        }
+    }
+    
+
+}

@@ -1,0 +1,76 @@
+using Solvelin.WebGIS.Kernel.Interfaces;
+using ESRI.ArcGIS.Client.Geometry;
+using Solvelin.WebGIS.Kernel.Project.Definitions;
+using ESRI.ArcGIS.Client;
+
+namespace Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel
+{
+    /// <summary>
+    /// Specific implementation for TiledMapService sources.
+    /// </summary>
+    public class TiledMapServiceLayerResource : BasicMapResource
+    {
+        #region Public Members
+        /// <summary>
+        /// Access token.
+        /// </summary>
+        public string Token { get; set; }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Resource provider source; must be implemented.
+        /// </summary>
+        public override string SourceUrl
+        {
+            get
+            {
+                return this.Url;
+            }
+        }
+
+        /// <summary>
+        /// Resource provider name and url combo; must be implemented.
+        /// </summary>
+        public override string SourceIdentifier
+        {
+            get
+            {
+                return this.Url;
+            }
+        }
+
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Creates the layer.
+        /// </summary>
+        /// <returns></returns>
+        public override Layer CreateLayer()
+        {
+            ArcGISTiledMapServiceLayer target = new ArcGISTiledMapServiceLayer();
+
+            //primitives
+            this.SetDefaults(target);
+            target.Token = this.Token;
+            target.Url = this.Url;
+
+            return target;
+        }//eof method
+
+        /// <summary>
+        /// Clones the specific part of an instance.
+        /// </summary>
+        /// <returns>Returns an instance with specific members cloned by an object's peculiarities.</returns>
+        protected override BasicMapResource CloneGeneric()
+        {
+            return new TiledMapServiceLayerResource()
+            {
+                Token = this.Token
+            };
+        }//eof method
+        #endregion
+
+    }//eoc
+}//eons

@@ -1,0 +1,137 @@
+using System.Collections.Generic;
+using System.Linq;
+using Solvelin.WebGIS.Kernel.Interfaces;
+using ESRI.ArcGIS.Client.Geometry;
+using Solvelin.WebGIS.ServiceLayer.WMS;
+using Solvelin.WebGIS.Kernel.Project.Definitions;
+
+namespace Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel
+{
+    /// <summary>
+    /// Specific implementation for WMS sources.
+    /// </summary>
+    public class WMSMapServiceLayerResource : BasicMapResource, IStructuredMapResource
+    {
+        #region Public Members
+        /// <summary>
+        /// Available image formats.
+        /// </summary>
+        public WMSImageFormat[] AvailableImageFormats { get; set; }
+
+        /// <summary>
+        /// Selected image format.
+        /// </summary>
+        public string ImageFormat { get; set; }
+        #endregion
+
+        #region Interface IStructuredMapResource Public Memebers
+        /// <summary>
+        /// Visible layers.
+        /// </summary>
+        public List<string> VisibleLayers { get; set; }
+
+        /// <summary>
+        /// Filtered layers.
+        /// </summary>
+        public List<string> FilteredLayers { get; set; }
+
+        /// <summary>
+        /// Has default visible layers; according to server description.
+        /// </summary>
+        public bool HasDefaultVisibleLayers { get; set; }
+
+        /// <summary>
+        /// Sublayer names update map; layername-new name.
+        /// </summary>
+        public Dictionary<string, string> SubLayerNamesMapping { get; set; }
+
+        /// <summary>
+        /// Copyright mapping.
+        /// </summary>
+        public Dictionary<string, XCopyright> CopyrightMapping { get; set; }
+
+        /// <summary>
+        /// Metadata mapping.
+        /// </summary>
+        public Dictionary<string, XMetadata> MetadataMapping { get; set; }
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// Resource provider source; must be implemented.
+        /// </summary>
+        public override string SourceUrl
+        {
+            get
+            {
+                return this.Url + "?service=WMS&request=GetCapabilities";
+            }
+        }
+
+        /// <summary>
+        /// Resource provider name and url combo; must be implemented.
+        /// </summary>
+        public override string SourceIdentifier
+        {
+            get
+            {
+                return this.Url;
+            }
+        }
+        #endregion
+
+        #region Constructor
+        /// <summary>
+        /// Constructor.
+        /// </summary>
+        public WMSMapServiceLayerResource()
+            : base()
+        {
+            this.UseProxyUrl = true; //always
+        }//eof constructor
+        #endregion
+
+        #region Public Methods
+        /// <summary>
+        /// Creates the layer.
+        /// </summary>
+        /// <returns></returns>
+        public override ESRI.ArcGIS.Client.Layer CreateLayer()
+        {
+            WMSMapServiceLayer target = new WMSMapServiceLayer(this.SpatialReferenceWKID);
+
+            //primitives
+            this.SetDefaults(target);
+            target.Url = this.Url;
+            target.ImageFormat = this.ImageFormat;
+
+            return target;
+        }//eof method
+
+        /// <summary>
+        /// Clones the specific part of an instance.
+        /// </summary>
+        /// <returns>Returns an instance with specific members cloned by an object's peculiarities.</returns>
+        protected override BasicMapResource CloneGeneric()
+        {
+            WMSMapServiceLayerResource target = new WMSMapServiceLayerResource();
+
+            //primitives
+            target.AvailableImageFormats = this.AvailableImageFormats == null ? null : this.AvailableImageFormats.Select(x => x.Clone()).ToArray();
+            target.ImageFormat = this.ImageFormat;
+            target.HasDefaultVisibleLayers = this.HasDefaultVisibleLayers;
+
+            //non-primitives
+            MapResourceHelper helper = new MapResourceHelper();
+            target.VisibleLayers = helper.CloneVisibleLayers(this.VisibleLayers);
+            target.FilteredLayers = helper.CloneFilteredLayers(this.FilteredLayers);
+            target.SubLayerNamesMapping = helper.CloneSubLayerNamesMapping(this.SubLayerNamesMapping);
+            target.CopyrightMapping = helper.CloneCopyrightMapping(this.CopyrightMapping);
+            target.MetadataMapping = helper.CloneMetadataMapping(this.MetadataMapping);
+
+            return target;
+        }//eof method
+        #endregion
+
+    }//eoc
+}//eons

@@ -1,0 +1,62 @@
+using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Windows;
+
+namespace Solvelin.WPFTools
+{
+    public class ViewModelBase : INotifyPropertyChanged
+    {
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        protected void NotifyPropertyChanged<TResult>(Expression<Func<TResult>> property)
+        {
+            var memberExpression = property.Body as MemberExpression;
+            var propertyName = memberExpression.Member.Name;
+
+            if (PropertyChanged != null)
+            {
+                if (Application.Current.Dispatcher.CheckAccess())
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                }
+                else
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
+                }
+            }
+        }
+
+        protected void NotifyPropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+            {
+                if (Application.Current.Dispatcher.CheckAccess())
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                }
+                else
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
+                }
+            }
+        }
+        protected void RaisePropertyChanged(string propertyName)
+        {
+            if (PropertyChanged != null)
+            {
+                if (Application.Current.Dispatcher.CheckAccess())
+                {
+                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                }
+                else
+                {
+                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
+                }
+            }
+        }
+    }
+}
