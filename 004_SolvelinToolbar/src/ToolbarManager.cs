@@ -331,10 +331,6 @@ namespace Solvelin.Toolbar
         }
     }
 
-    public class ToolbarManagerEventArgs : EventArgs
-    {
-    }
-
     public class ToolbarManagerToolbarEventArgs : ToolbarManagerEventArgs
     {
         public Toolbar Toolbar { get; set; }

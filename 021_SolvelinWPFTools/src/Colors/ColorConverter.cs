@@ -13,7 +13,7 @@ namespace Solvelin.WPFTools.Colors
 		/// <summary>
 		/// Create a color from a hex string.
 		/// </summary>
-		public static Color ColorFromHex(string cHexString)
+		public static Color ColorFromHex(this string cHexString)
 		{
 			Color color = System.Windows.Media.Colors.Black;
 			// Strips every '#' and gives six digits an opaque FF alpha, so '#FF8000' parses to A

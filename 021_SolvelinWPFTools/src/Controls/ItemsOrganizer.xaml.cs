@@ -14,7 +14,7 @@ namespace Solvelin.WPFTools.Controls
             nameof(PointerBackground),
             typeof(Brush),
             typeof(ItemsOrganizer),
-            new PropertyMetadata(new SolidColorBrush(Colors.Red), callback)
+            new PropertyMetadata(new SolidColorBrush(System.Windows.Media.Colors.Red), callback)
             );
 
         public Brush PointerBackground
