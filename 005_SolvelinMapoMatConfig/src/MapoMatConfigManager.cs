@@ -111,20 +111,29 @@ namespace Solvelin.MapoMat.Config
             // is written over any earlier one.
             if(_MapoMatConfigEditor != null)
             {
-                Editor.ProxyServerEditor lEditor = _MapoMatConfigEditor.ProxyServerEditor;
-                Security.ProxyServerCredentialManager.TrySaveConfig(
-                    cRemPw: lEditor.RemPw,
-                    cPw: lEditor.RemPw ? lEditor.PwBox.Password : String.Empty);
+                SaveProxyCredentials();
             }
             #endregion
 
             return true;
         }
 
+        /// <summary>
+        /// Kept apart from Save, so that saving with no editor open never touches the editor's WPF
+        /// password box.
+        /// </summary>
+        private void SaveProxyCredentials()
+        {
+            Editor.ProxyServerEditor lEditor = _MapoMatConfigEditor.ProxyServerEditor;
+            Security.ProxyServerCredentialManager.TrySaveConfig(
+                cRemPw: lEditor.RemPw,
+                cPw: lEditor.RemPw ? lEditor.PwBox.Password : String.Empty);
+        }
+
         #region Zobrazení window s editory
 
-        private Window _EditorWindow = null;
-        private MapoMatConfigEditor _MapoMatConfigEditor = null;
+        private Window _EditorWindow;
+        private MapoMatConfigEditor _MapoMatConfigEditor;
 
         /// <summary>
         /// Builds a fresh editor each time, bound to the live shared model, so edits change that

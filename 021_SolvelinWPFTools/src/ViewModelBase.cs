@@ -16,15 +16,7 @@ namespace Solvelin.WPFTools
 
             if (PropertyChanged != null)
             {
-                if (Application.Current.Dispatcher.CheckAccess())
-                {
-                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-                }
-                else
-                {
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
-                }
+                DispatchPropertyChanged(propertyName);
             }
         }
 
@@ -32,30 +24,31 @@ namespace Solvelin.WPFTools
         {
             if (PropertyChanged != null)
             {
-                if (Application.Current.Dispatcher.CheckAccess())
-                {
-                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-                }
-                else
-                {
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
-                }
+                DispatchPropertyChanged(propertyName);
             }
         }
         protected void RaisePropertyChanged(string propertyName)
         {
             if (PropertyChanged != null)
             {
-                if (Application.Current.Dispatcher.CheckAccess())
-                {
-                    PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-                }
-                else
-                {
-                    Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                                                               PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
-                }
+                DispatchPropertyChanged(propertyName);
+            }
+        }
+    
+        /// <summary>
+        /// Raises PropertyChanged on the UI thread. Kept apart so that a model with no listener
+        /// never touches the WPF dispatcher.
+        /// </summary>
+        private void DispatchPropertyChanged(string propertyName)
+        {
+            if (Application.Current.Dispatcher.CheckAccess())
+            {
+                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+            }
+            else
+            {
+                Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                                           PropertyChanged(this, new PropertyChangedEventArgs(propertyName))));
             }
         }
     }

@@ -14,14 +14,15 @@ namespace Solvelin.AppModules.Interfaces
     FloatingPanelManager PanelManagerBase { get; }
 
     /// <summary>
-    /// Registers a panel with its content; it stays closed until it is shown.
+    /// Registers a panel with its content, closed or open; a tool panel takes its content's size,
+    /// any other (a map, a table) most of the canvas.
     /// </summary>
-    FloatingPanel AddPanel(FrameworkElement cContent, string cPanelID, string cTitle, bool cRemoveOnClose, bool cCloseable);
+    FloatingPanel AddPanel(FrameworkElement cContent, string cPanelID, string cTitle, bool cIsClosed, bool cIsToolPanel);
 
     /// <summary>
     /// Opens the panel of the given ID, registering it with the content first when it does not exist.
     /// </summary>
-    FloatingPanel TryOpenPanel(FrameworkElement cContent, string cPanelID, string cTitle, bool cRemoveOnClose, bool cCloseable, bool cFocus);
+    FloatingPanel TryOpenPanel(FrameworkElement cContent, string cPanelID, string cTitle, bool cIsClosed, bool cIsToolPanel, bool cFocus);
 
     FloatingPanel TryOpenPanelAsModal(FrameworkElement cContent, string cTitle);
 
@@ -36,6 +37,9 @@ namespace Solvelin.AppModules.Interfaces
 
     void RemovePanel(FloatingPanel cPanel);
 
+    /// <summary>
+    /// Closes a panel and, where asked, removes it from the manager.
+    /// </summary>
     void UnRegisterPanel(FloatingPanel cPanel, bool cRemove);
   }
 }

@@ -117,7 +117,7 @@ namespace ApplicationBase.VM
             var lProxyUri = lProxy.GetProxy(new Uri(ProxyTestAddress));
 
             Title = cTitle;
-            SubTitle = String.Format("Proxy server {0} vyžaduje ověření:", lProxyUri.AbsoluteUri);
+            SubTitle = String.Format("Proxy server {0} vyžaduje ověření:", lProxyUri?.AbsoluteUri);
         }
 
         public void Initialize()

@@ -44,7 +44,7 @@ namespace Solvelin.WPFTools.Controls
         {
             if (!string.IsNullOrWhiteSpace(NavigateUri))
             {
-                Process.Start(new ProcessStartInfo(NavigateUri));
+                Process.Start(new ProcessStartInfo(NavigateUri) { UseShellExecute = true });
             }
         }
     }

@@ -12,7 +12,7 @@ namespace Solvelin.WPFTools.Web
         {
             if (UriValidator.ValidateUri(cUrl))
             {
-                Process.Start(cUrl);
+                Process.Start(new ProcessStartInfo(cUrl) { UseShellExecute = true });
             }
         }
     }

@@ -25,8 +25,11 @@ namespace Mapomat.Tests.Foundation
             CatalogLoadedEventArgs loaded = null;
             var done = new ManualResetEventSlim();
             handler.LoadCompleted += (s, e) => { loaded = e; done.Set(); };
-            handler.Query();
-            Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the catalogue walk did not complete");
+            using (var ui = new UiThread())
+            {
+                ui.Run(handler.Query);
+                Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the catalogue walk did not complete");
+            }
             return loaded;
         }
 

@@ -1,0 +1,83 @@
+using Solvelin.FloatPanel;
+using Solvelin.MapoMat.Config;
+using Solvelin.WebGIS.Project;
+using Solvelin.WPFTools;
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Windows;
+
+namespace ApplicationBase
+{
+    /// <summary>
+    /// Hlavní view model aplikace: nastavení, panely, projekty a nástrojové lišty modulů.
+    /// </summary>
+    public class CustomDataContext : ViewModelBase
+    {
+        private readonly Solvelin.LogManager.LogManager _LogManager = new Solvelin.LogManager.LogManager();
+
+        /// <summary>
+        /// Nastavení aplikace (AppSettings.cfg) s editorem a proxy serverem.
+        /// </summary>
+        public MapoMatConfigManager ConfigManager { get; private set; }
+
+        public AppFloatingPanelManager PanelManager { get; private set; }
+
+        public ProjectManager ProjectManager { get; private set; }
+
+        /// <summary>
+        /// Nástrojové lišty modulů zobrazené v hlavním pohledu.
+        /// </summary>
+        public ObservableCollection<FrameworkElement> Toolbars { get; private set; }
+
+        public CustomDataContext()
+        {
+            Toolbars = new ObservableCollection<FrameworkElement>();
+        }
+
+        /// <summary>
+        /// Načte nastavení a použije proxy server a TLS.
+        /// </summary>
+        internal void LoadSettings()
+        {
+            ConfigManager = new MapoMatConfigManager();
+            ConfigManager.Load();
+            ConfigManager.ConfigureProxyServer();
+            ConfigManager.ConfigureSSL();
+            ConfigManager.ExtendedModeChanged += (s, e) => ResolveDefaultProjects();
+        }
+
+        /// <summary>
+        /// Vytvoří panel manager nad plátnem panelů a manažer projektů.
+        /// </summary>
+        internal void InitializePanels()
+        {
+            PanelManager = new AppFloatingPanelManager(new FloatingPanelManager());
+            ProjectManager = new ProjectManager(PanelManager);
+        }
+
+        /// <summary>
+        /// Znovu zařadí výchozí projekt z prostředku "dp" mezi výchozí projekty, pokud tam chybí.
+        /// </summary>
+        public void ResolveDefaultProjects()
+        {
+            if (ProjectManager == null || !Application.Current.Resources.Contains("dp"))
+            {
+                return;
+            }
+            string location = (string)Application.Current.Resources["dp"];
+            if (!ProjectManager.DefaultProjects.Any(x => x.Location.Equals(location, StringComparison.InvariantCultureIgnoreCase)))
+            {
+                ProjectManager.AddDefaultProject(location);
+            }
+        }
+
+        /// <summary>
+        /// Zaloguje neošetřenou chybu na vzdálený log.
+        /// </summary>
+        public void LogAppException(Exception ex)
+        {
+            _LogManager.LogMessage(Solvelin.LogManager.LogManager.GetExceptionMessages(ex), true);
+        }
+    }
+}
