@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using System.Xml.Linq;
-using ESRI.ArcGIS.Client.DynamicLayer;
 using Solvelin.WebGIS.ServiceLayer.IMS.ArcXML;
 using System.Collections.Concurrent;
 

@@ -1,5 +1,4 @@
 using ESRI.ArcGIS.Client;
-using ESRI.ArcGIS.Client.DynamicLayer;
 using ESRI.ArcGIS.Client.Geometry;
 using System;
 using System.Collections.Generic;

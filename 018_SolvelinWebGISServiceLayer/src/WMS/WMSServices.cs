@@ -3,10 +3,10 @@ namespace Solvelin.WebGIS.ServiceLayer.WMS
     public class WMSServices : NetComunicator
     {
         /// <summary>
-        /// "1.1.1" lands in the ProxyUrl argument of the two-argument overload, not as a version.
+        /// Asks for the capabilities in version 1.1.1, without a proxy.
         /// </summary>
         public WMSServices(string WMSUrl)
-            : base(WMSUrlProvider.GetWMSUrl(WMSUrl, "1.1.1"))
+            : base(WMSUrlProvider.GetWMSUrl(WMSUrl, null, "1.1.1"))
         { }
     }
 }

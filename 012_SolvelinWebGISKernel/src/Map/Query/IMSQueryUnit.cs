@@ -31,7 +31,7 @@ namespace Solvelin.WebGIS.Kernel.Map.Query
                 ArcXMLQuery lQueryComunicator = new ArcXMLQuery(URL, lQuery);
                 lQueryComunicator.OnExecuteCompleted += Comunicator_OnExecuteCompleted;
                 lQueryComunicator.OnFailed += Comunicator_OnFailed;
-                lQueryComunicator.Execute();
+                lQueryComunicator.Execute(-1);
             }
         }
 

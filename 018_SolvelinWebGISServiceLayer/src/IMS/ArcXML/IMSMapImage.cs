@@ -4,7 +4,7 @@
  * with the extent, size and completion callback captured at construction, so the receiver can
  * match the image to the request that produced it.
  */
-using ESRI.ArcGIS.Client.DynamicMapServiceLayer;
+using static ESRI.ArcGIS.Client.DynamicMapServiceLayer;
 using ESRI.ArcGIS.Client.Geometry;
 using System;
 using System.Linq;

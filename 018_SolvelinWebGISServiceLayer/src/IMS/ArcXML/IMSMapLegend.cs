@@ -3,7 +3,7 @@
  * raises the same event argument type with a null completion callback. A failed request, an absent
  * subscriber or a blank URL raises nothing. The URL is proxy-prefixed before it is raised.
  */
-using ESRI.ArcGIS.Client.DynamicMapServiceLayer;
+using static ESRI.ArcGIS.Client.DynamicMapServiceLayer;
 using ESRI.ArcGIS.Client.Geometry;
 using System;
 using System.Linq;
