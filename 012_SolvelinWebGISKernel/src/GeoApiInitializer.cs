@@ -1,7 +1,6 @@
 /*
- * Makes NetTopologySuite the geometry services instance that GeoAPI hands to all callers.
+ * Makes a fresh NetTopologySuite geometry services instance the one all callers get.
  */
-using GeoAPI;
 using NetTopologySuite;
 
 namespace Solvelin.WebGIS.Kernel
@@ -10,7 +9,7 @@ namespace Solvelin.WebGIS.Kernel
     {
         public static void Initialize()
         {
-            GeometryServiceProvider.Instance = new NtsGeometryServices();
+            NtsGeometryServices.Instance = new NtsGeometryServices();
         }
     }
 }

@@ -70,7 +70,23 @@ namespace Solvelin.WebGIS.Kernel.Interfaces
         /// <summary>
         /// Tryb nie określony.
         /// </summary>
-        Unknown = 99
+        Unknown = 99,
+
+        /// <summary>
+        /// Nazwy, pod którymi jądro używa trybów; None jest też wartością nowej tablicy trybów.
+        /// </summary>
+        None = Default,
+        Point = DrawPoint,
+        Line = DrawLine,
+        Polyline = DrawPolyline,
+        Freehand = DrawFreehand,
+        Polygon = DrawPolygon,
+        Box = DrawRectangle,
+        Ellipse = DrawEllipse,
+        Circle = DrawCircle,
+        MultiPoint = 10,
+        OriPolyline = 11,
+        All = 12
     }
 
 }

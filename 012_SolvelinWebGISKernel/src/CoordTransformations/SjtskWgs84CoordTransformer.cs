@@ -1,9 +1,6 @@
 using System.Linq;
 using ProjNet.CoordinateSystems.Transformations;
 using ProjNet.CoordinateSystems;
-using GeoAPI.CoordinateSystems.Transformations;
-using GeoAPI.CoordinateSystems;
-using GeoAPI.Geometries;
 
 
 using ESRI.ArcGIS.Client.Geometry;
@@ -19,9 +16,9 @@ namespace Solvelin.WebGIS.Kernel.CoordTransformations
     public class SjtskWgs84CoordTransformer : ICoordTransformer
     {
 
-        private ICoordinateSystem _Sjtsk;
+        private CoordinateSystem _Sjtsk;
 
-        private ICoordinateSystem _Wgs84 = GeographicCoordinateSystem.WGS84;
+        private CoordinateSystem _Wgs84 = GeographicCoordinateSystem.WGS84;
 
         private ICoordinateTransformation _SjtskToWgs84;
 
@@ -76,10 +73,7 @@ namespace Solvelin.WebGIS.Kernel.CoordTransformations
         /// <param name="Y">Projected coordinates in S-JTSK. Y is positive to north.</param>
         public void TransformNormalized(double Lambda, double Phi, out double X, out double Y)
         {
-            Coordinate newCoord = _Wgs84ToSjtsk.MathTransform.Transform(new Coordinate(Lambda, Phi));
-
-            X = newCoord.X;
-            Y = newCoord.Y;
+            (X, Y) = _Wgs84ToSjtsk.MathTransform.Transform(Lambda, Phi);
         }
 
 
@@ -118,10 +112,7 @@ namespace Solvelin.WebGIS.Kernel.CoordTransformations
         /// <param name="Phi">Geographic latitude in WGS 84</param>
         public void InverseTransformNormalized(double X, double Y, out double Lambda, out double Phi)
         {
-            Coordinate newCoord = _SjtskToWgs84.MathTransform.Transform(new Coordinate(X,Y));
-
-            Lambda = newCoord.X;
-            Phi = newCoord.Y;
+            (Lambda, Phi) = _SjtskToWgs84.MathTransform.Transform(X, Y);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Kernel.Interfaces;
 using System.Collections.Generic;
 using System.Windows.Media;
 using Solvelin.WebGIS.Kernel.GService.Result;

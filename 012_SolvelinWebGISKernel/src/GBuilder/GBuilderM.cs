@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Deployment.Internal;
 using System.Linq;
 using System.Windows;
 using System.Windows.Data;
@@ -15,7 +14,6 @@ using ESRI.ArcGIS.Client.Symbols;
 using MessageBox = System.Windows.MessageBox;
 using Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers;
 using ESRI.ArcGIS.Client;
-using ESRI.ArcGIS.Client.Projection;
 using LineSeg = ESRI.ArcGIS.Client.Geometry.LineSegment;
 using SimpleLineSymbol = ESRI.ArcGIS.Client.Symbols.SimpleLineSymbol;
 using Ionic.Zip;

@@ -8,19 +8,13 @@ using Solvelin.WPFTools;
 using ESRI.ArcGIS.Client;
 using System.Windows;
 using System.Windows.Controls;
-using ESRI.ArcGIS.Client.Geometry.Proxy;
 using Solvelin.WPFTools.Commands;
 using Solvelin.WPFTools.FileDialogs;
 using System.Windows.Media;
 using Ionic.Zip;
 using Solvelin.WPFTools.Files;
-using Solvelin.WebGIS.Kernel.Language;
-using Solvelin.WPFTools.TaskManager;
 using Solvelin.WebGIS.ServiceLayer;
 using Solvelin.WebGIS.Kernel.Support;
-using Solvelin.WPFTools.DynamicToolTip;
-using Solvelin.WebGIS.Kernel.RestExplorer;
-using Solvelin.WebGIS.Kernel.ArcGIS.REST.Proxy;
 
 namespace Solvelin.WebGIS.Kernel.GeoRef
 {

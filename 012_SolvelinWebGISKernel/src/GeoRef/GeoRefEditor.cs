@@ -13,21 +13,15 @@ using ESRI.ArcGIS.Client;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using ESRI.ArcGIS.Client.Geometry.Proxy;
 using Solvelin.WPFTools.Commands;
 using Solvelin.WPFTools.FileDialogs;
 using System.Windows.Media;
 using System.IO;
 using Ionic.Zip;
 using Solvelin.WPFTools.Files;
-using Solvelin.WebGIS.Kernel.Language;
-using Solvelin.WPFTools.TaskManager;
 using Solvelin.WebGIS.ServiceLayer;
 using Solvelin.WebGIS.Kernel.Support;
-using Solvelin.WPFTools.DynamicToolTip;
-using Solvelin.WebGIS.Kernel.RestExplorer;
 using System.Collections.ObjectModel;
-using Solvelin.WebGIS.Kernel.ArcGIS.REST.Proxy;
 
 namespace Solvelin.WebGIS.Kernel.GeoRef
 {

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ESRI.ArcGIS.Client.Geometry;
-using Solvelin.WebGIS.Kernel.SpatialTools.NTSWrapper;
 
 namespace Solvelin.WebGIS.Kernel.GeoRef
 {

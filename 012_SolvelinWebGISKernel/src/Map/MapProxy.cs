@@ -22,10 +22,9 @@ using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 using Solvelin.WebGIS.Kernel.Interfaces;
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using IGeometryCollection = NetTopologySuite.Geometries.GeometryCollection;
 using NetTopologySuite.IO;
-using Solvelin.WebGIS.ServiceLayer.Services.SDE.SdeEntityType;
-using Solvelin.WebGIS.Kernel.GService.FeatureRequests;
 using esriMap = ESRI.ArcGIS.Client.Map;
 
 namespace Solvelin.WebGIS.Kernel.Map

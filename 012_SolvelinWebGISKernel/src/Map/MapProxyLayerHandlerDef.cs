@@ -6,13 +6,8 @@
  * Only CustomHandler raises a property change.
  */
 using System;
-using Solvelin.WebGIS.Kernel.Buffer;
-using Solvelin.WebGIS.Kernel.LayerPropertyEditor;
-using Solvelin.WebGIS.Kernel.Legend;
-using Solvelin.WebGIS.Kernel.Map.Custom;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.Map.Query;
-using Solvelin.WebGIS.Kernel.Toolbar.Toolbar;
 using Solvelin.WPFTools;
 
 namespace Solvelin.WebGIS.Kernel.Map

@@ -13,7 +13,6 @@ using Solvelin.WebGIS.Kernel.Map;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.Interfaces;
 using Solvelin.WebGIS.Kernel.Map.UC;
-using Solvelin.WebGIS.Kernel.UserData;
 using Solvelin.WPFTools;
 using Solvelin.WPFTools.Commands;
 using Solvelin.WebGIS.Kernel.Map.Graphics;

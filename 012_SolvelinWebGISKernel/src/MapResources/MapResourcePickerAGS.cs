@@ -167,7 +167,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
         
         public void AddServer(string cName, string cUrl, string cDescription)
         {
-            UrlCache.Add(new UriDef(cName, cUrl, cDescription));
+            UrlCache.Add(new UriDef(cUrl, cName, cDescription));
             
             if (UrlCache.Count > 0) SetTargetUrl(UrlCache.First());
         }
@@ -220,13 +220,13 @@ namespace Solvelin.WebGIS.Kernel.MapResources
 
                     switch (aSI.LayerType)
                     {
-                        case ResLayerType.mapcache:
+                        case ResLayerType.AGSt:
                             aBMR = new TiledMapServiceLayerResource() { Name = ParseName(aSI), Url = aS.Url };
                             break;
-                        case ResLayerType.imageserver:
+                        case ResLayerType.AGSi:
                             aBMR = new ImageServiceLayerResource() { Name = ParseName(aSI), Url = aS.Url };
                             break;
-                        case ResLayerType.unknown:
+                        case ResLayerType.AGSd:
                         default:
                             aBMR = new DynamicMapServiceLayerResource() { Name = ParseName(aSI), Url = aS.Url };
                             break;
@@ -241,7 +241,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
                     });
                 }
 
-            if (e.LoadingMode == CatalogLoadingMode.NetQuery) _Cache.AddData(e.Catalog.Url, aResult);
+            if (e.LoadingMode == CatalogLoadingMode.Serial) _Cache.AddData(e.Catalog.Url, aResult);
 
 
             if (UrlCache.FirstOrDefault(x => UrlHandler.CompleteUrl(x.UriString).Equals(e.Catalog.Url, StringComparison.InvariantCultureIgnoreCase)) == null)

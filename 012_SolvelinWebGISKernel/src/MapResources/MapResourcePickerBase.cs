@@ -9,10 +9,7 @@ using System.Windows.Input;
 using System.Windows.Data;
 using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel;
 using Solvelin.WebGIS.Kernel.MapManagement;
-using Solvelin.WebGIS.Kernel.MapResources.MapResourcePicker;
 using System.Windows.Controls;
-using Solvelin.WebGIS.Kernel.MapResources.ResourceParameters;
-using Solvelin.WebGIS.Kernel.MapResources.ResourceParameters.ParameterModifier;
 
 
 
@@ -250,7 +247,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
 
         protected void SetTargetUrl(Solvelin.WPFTools.Common.UriDef cUriDef)
         {
-            TargetURL = new Solvelin.WPFTools.Common.UriDef(cUriDef.Name, cUriDef.UriString, cUriDef.Description);
+            TargetURL = new Solvelin.WPFTools.Common.UriDef(cUriDef.UriString, cUriDef.Name, cUriDef.Description);
         }
 
         #endregion "Protected methods"

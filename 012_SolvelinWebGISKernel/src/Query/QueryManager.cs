@@ -18,7 +18,6 @@ namespace Solvelin.WebGIS.Kernel.Query
 {
     public class QueryManager : ViewModelBase
     {
-        public delegate void QueryManagerEventHandler(object sender, QueryManagerEventArgs e);
 
         public event QueryManagerEventHandler OnQueryStart;
 

@@ -8,16 +8,12 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using Solvelin.WPFTools;
-using Solvelin.WebGIS.Kernel.Executors;
 using Solvelin.WebGIS.Kernel.GService;
-using Solvelin.WebGIS.Kernel.GService.Models;
 using Solvelin.WebGIS.Kernel.Interfaces;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
-using Solvelin.WebGIS.Kernel.ServiceRequestwGrid;
 using Solvelin.WebGIS.Kernel.ShpEditor.Export.Data;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
-using MapControl = Solvelin.WebGIS.Kernel.MapControl;
 using Point = System.Windows.Point;
 using Polyline = ESRI.ArcGIS.Client.Geometry.Polyline;
 

@@ -1,5 +1,5 @@
 using ESRI.ArcGIS.Client.Geometry;
-using GeoAPI.Geometries;
+using IPoint = NetTopologySuite.Geometries.Point;
 using System;
 using Solvelin.WebGIS.Kernel.GService.NTS;
 

@@ -6,7 +6,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
 {
     public static class GeometryFactory
     {
-        public static ESRI.ArcGIS.Client.Geometry.Geometry CreateGeometry(Kernel.XGeometry _Source)
+        public static ESRI.ArcGIS.Client.Geometry.Geometry CreateGeometry(XGeometry _Source)
         {
             ESRI.ArcGIS.Client.Geometry.Geometry NewGeometry = _Source.Geometry;
             if (_Source.Parts.Count > 0)

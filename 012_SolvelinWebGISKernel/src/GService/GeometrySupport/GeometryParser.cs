@@ -21,14 +21,14 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
 
         public static Geometry ParseWKTGeometry(string cGeometry)
         {
-            GeoAPI.Geometries.IGeometry GS = new NetTopologySuite.IO.WKTReader().Read(cGeometry);
+            NetTopologySuite.Geometries.Geometry GS = new NetTopologySuite.IO.WKTReader().Read(cGeometry);
             Geometry G = NTS.GeometryConverter.ToAGSGeometry(GS);
             return G;
         }
 
         public static Geometry ParseWKBGeometry(byte[] cGeometry)
         {
-            GeoAPI.Geometries.IGeometry GS = new WKBReader().Read(cGeometry);
+            NetTopologySuite.Geometries.Geometry GS = new WKBReader().Read(cGeometry);
             Geometry G = NTS.GeometryConverter.ToAGSGeometry(GS);
             return G;
         }

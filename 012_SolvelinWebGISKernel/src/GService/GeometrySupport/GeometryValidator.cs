@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using NetTopologySuite.Operation.Valid;
-using Solvelin.WebGIS.ServiceLayer.REST.GeometryService;
 using ESRI.ArcGIS.Client.Geometry;
 
 namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
@@ -42,7 +41,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
       Errors = new List<MapPoint>();
       Message = string.Empty;
       bool result = true;
-      GeoAPI.Geometries.IGeometry geom = null;
+      NetTopologySuite.Geometries.Geometry geom = null;
       if (Geom is Polyline)
       {
         geom = NTS.GeometryConverter.ToNTSGeometry(Geom as Polyline);

@@ -5,7 +5,6 @@ using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Tasks;
 using ESRI.ArcGIS.Client;
 using System.Windows;
-using Solvelin.WebGIS.Kernel.GService.DataModel;
 
 namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
 {

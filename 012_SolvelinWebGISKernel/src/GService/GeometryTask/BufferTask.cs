@@ -4,7 +4,7 @@ using ESRI.ArcGIS.Client;
 using Solvelin.WebGIS.Kernel.GService.NTS;
 using Solvelin.WebGIS.Kernel.GService.Result;
 using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 using NetTopologySuite.Geometries;
 namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
 {

@@ -1,4 +1,5 @@
-using GeoAPI.Geometries;
+using ILineString = NetTopologySuite.Geometries.LineString;
+using Coordinate = NetTopologySuite.Geometries.Coordinate;
 using System.Collections.ObjectModel;
 using NetTopologySuite;
 using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
@@ -6,57 +7,57 @@ using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
 namespace Solvelin.WebGIS.Kernel.GService.NTS
 {
     /// <summary>
-    /// ESRI.ArcGIS.Client.Geometry.Geometry <-> GeoAPI.Geometries.IGeometry 轉換器
+    /// ESRI.ArcGIS.Client.Geometry.Geometry <-> NetTopologySuite.Geometries.Geometry 轉換器
     /// </summary>
     public static class GeometryConverter
     {
-        private static GeoAPI.Geometries.IGeometryFactory _NTSGeometryFactory = new NetTopologySuite.Geometries.GeometryFactory();
+        private static NetTopologySuite.Geometries.GeometryFactory _NTSGeometryFactory = new NetTopologySuite.Geometries.GeometryFactory();
 
-        public static ESRI.ArcGIS.Client.Geometry.Geometry ToAGSGeometry(GeoAPI.Geometries.IGeometry Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Geometry ToAGSGeometry(NetTopologySuite.Geometries.Geometry Geometry)
         {
             if (Geometry as NetTopologySuite.Geometries.Point != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.IPoint);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.Point);
             }
             else if (Geometry as NetTopologySuite.Geometries.MultiPoint != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.IMultiPoint);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.MultiPoint);
             }
             else if (Geometry as NetTopologySuite.Geometries.LineString != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.ILineString);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.LineString);
             }
             else if (Geometry as NetTopologySuite.Geometries.MultiLineString != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.IMultiLineString);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.MultiLineString);
             }
             else if (Geometry as NetTopologySuite.Geometries.Polygon != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.IPolygon);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.Polygon);
             }
             else if (Geometry as NetTopologySuite.Geometries.MultiPolygon != null)
             {
-                return ToAGSGeometry(Geometry as GeoAPI.Geometries.IMultiPolygon);
+                return ToAGSGeometry(Geometry as NetTopologySuite.Geometries.MultiPolygon);
             }
             return null;
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.MapPoint ToAGSGeometry(this GeoAPI.Geometries.Coordinate Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.MapPoint ToAGSGeometry(this NetTopologySuite.Geometries.Coordinate Geometry)
         {
             return new ESRI.ArcGIS.Client.Geometry.MapPoint() { X = Geometry.X, Y = Geometry.Y };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.MapPoint ToAGSGeometry(this GeoAPI.Geometries.IPoint Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.MapPoint ToAGSGeometry(this NetTopologySuite.Geometries.Point Geometry)
         {
             return new ESRI.ArcGIS.Client.Geometry.MapPoint() { X = Geometry.X, Y = Geometry.Y };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.MultiPoint ToAGSGeometry(this GeoAPI.Geometries.IMultiPoint Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.MultiPoint ToAGSGeometry(this NetTopologySuite.Geometries.MultiPoint Geometry)
         {
             return new ESRI.ArcGIS.Client.Geometry.MultiPoint(Geometry.Coordinates.ToAGSGeometry());
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.Polyline ToAGSGeometry(this GeoAPI.Geometries.ILineString Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Polyline ToAGSGeometry(this NetTopologySuite.Geometries.LineString Geometry)
         {
             ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection> Rings = new ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection>();
             Rings.Add(Geometry.Coordinates.ToAGSGeometry());
@@ -64,7 +65,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
             return new ESRI.ArcGIS.Client.Geometry.Polyline() { Paths = Rings };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.Polyline ToAGSGeometry(this GeoAPI.Geometries.IMultiLineString Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Polyline ToAGSGeometry(this NetTopologySuite.Geometries.MultiLineString Geometry)
         {
             ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection> Rings = new ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection>();
             foreach (NetTopologySuite.Geometries.LineString g in Geometry.Geometries)
@@ -75,7 +76,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
             return new ESRI.ArcGIS.Client.Geometry.Polyline() { Paths = Rings };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.Polygon ToAGSGeometry(this GeoAPI.Geometries.IPolygon Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Polygon ToAGSGeometry(this NetTopologySuite.Geometries.Polygon Geometry)
         {
             ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection> Rings = new ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection>();
             Rings.Add(Geometry.ExteriorRing.Coordinates.ToAGSGeometry());
@@ -88,7 +89,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
             return new ESRI.ArcGIS.Client.Geometry.Polygon() { Rings = Rings };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.Polygon ToAGSGeometry(this GeoAPI.Geometries.IMultiPolygon Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Polygon ToAGSGeometry(this NetTopologySuite.Geometries.MultiPolygon Geometry)
         {
             ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection> Rings = new ObservableCollection<ESRI.ArcGIS.Client.Geometry.PointCollection>();
             ESRI.ArcGIS.Client.Geometry.Polygon poly = null;
@@ -104,17 +105,17 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
             return new ESRI.ArcGIS.Client.Geometry.Polygon() { Rings = Rings };
         }
 
-        public static ESRI.ArcGIS.Client.Geometry.Envelope ToAGSGeometry(this GeoAPI.Geometries.Envelope Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Envelope ToAGSGeometry(this NetTopologySuite.Geometries.Envelope Geometry)
         {
             return new ESRI.ArcGIS.Client.Geometry.Envelope(Geometry.MinX, Geometry.MaxX, Geometry.MinY, Geometry.MaxY);
         }
 
         //----------------------------------------------------------------------
 
-        public static ESRI.ArcGIS.Client.Geometry.PointCollection ToAGSGeometry(this GeoAPI.Geometries.Coordinate[] Coordinates)
+        public static ESRI.ArcGIS.Client.Geometry.PointCollection ToAGSGeometry(this NetTopologySuite.Geometries.Coordinate[] Coordinates)
         {
             ESRI.ArcGIS.Client.Geometry.PointCollection PC = new ESRI.ArcGIS.Client.Geometry.PointCollection();
-            foreach (GeoAPI.Geometries.Coordinate c in Coordinates)
+            foreach (NetTopologySuite.Geometries.Coordinate c in Coordinates)
             {
                 PC.Add(new ESRI.ArcGIS.Client.Geometry.MapPoint(c.X, c.Y));
             }
@@ -162,7 +163,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
 
         public static NetTopologySuite.Geometries.MultiLineString ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.Polyline Geometry)
         {
-            GeoAPI.Geometries.ILineString[] LS = new NetTopologySuite.Geometries.LineString[Geometry.Paths.Count];
+            NetTopologySuite.Geometries.LineString[] LS = new NetTopologySuite.Geometries.LineString[Geometry.Paths.Count];
             for (int i = 0; i < Geometry.Paths.Count; i++)
                 LS[i] = _NTSGeometryFactory.CreateLineString(Geometry.Paths[i].ToNTSGeometry());
 
@@ -171,7 +172,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
 
         public static NetTopologySuite.Geometries.MultiPolygon ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.Polygon Geometry)
         {
-            GeoAPI.Geometries.IGeometry ReturnValue = NetTopologySuite.Geometries.MultiPolygon.Empty;
+            NetTopologySuite.Geometries.Geometry ReturnValue = NetTopologySuite.Geometries.MultiPolygon.Empty;
             NetTopologySuite.Geometries.Polygon NP;
 
             for (int i = 0; i < Geometry.Rings.Count; i++)
@@ -193,13 +194,13 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
         public static NetTopologySuite.Geometries.Polygon ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.Envelope Geometry)
         {
             ESRI.ArcGIS.Client.Geometry.Polygon P=Geometry.ToPolygon();
-            GeoAPI.Geometries.ILinearRing LinearRingExt = _NTSGeometryFactory.CreateLinearRing(P.Rings[0].ToNTSGeometry());
+            NetTopologySuite.Geometries.LinearRing LinearRingExt = _NTSGeometryFactory.CreateLinearRing(P.Rings[0].ToNTSGeometry());
             return _NTSGeometryFactory.CreatePolygon(LinearRingExt, null) as NetTopologySuite.Geometries.Polygon;
         }
 
-        public static GeoAPI.Geometries.Coordinate[] ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.PointCollection Points)
+        public static NetTopologySuite.Geometries.Coordinate[] ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.PointCollection Points)
         {
-            GeoAPI.Geometries.Coordinate[] C = new Coordinate[Points.Count];
+            NetTopologySuite.Geometries.Coordinate[] C = new Coordinate[Points.Count];
             for (int i = 0; i < Points.Count; i++)
                 C[i] = new Coordinate(Points[i].X, Points[i].Y);
             return C;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using ESRI.ArcGIS.Client.Geometry;
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
 
 namespace Solvelin.WebGIS.Kernel.GService.NTS
 {

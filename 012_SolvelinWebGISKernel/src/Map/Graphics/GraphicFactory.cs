@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Kernel.Interfaces;
 using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ESRI.ArcGIS.Client.Projection;
 using ESRI.ArcGIS.Client;
 
 using ESRI.ArcGIS.Client.Tasks;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Solvelin.WebGIS.Kernel.Map.Legend;
-using Solvelin.WebGIS.Kernel.Observation;
 using Solvelin.WebGIS.ServiceLayer;
 using Solvelin.WebGIS.ServiceLayer.IMS;
 

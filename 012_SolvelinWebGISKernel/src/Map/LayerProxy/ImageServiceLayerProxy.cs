@@ -4,12 +4,10 @@ using System.Linq;
 using ESRI.ArcGIS.Client;
 
 using Solvelin.WebGIS.ServiceLayer.IMS;
-using Solvelin.WebGIS.Kernel.Observation;
 using Solvelin.WebGIS.Kernel.General;
 
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Tasks;
-using Solvelin.WebGIS.Kernel.IGO;
 using Newtonsoft.Json;
 using System.Windows;
 using Solvelin.WebGIS.ServiceLayer;

@@ -1,5 +1,4 @@
 using System;
-using ESRI.ArcGIS.Client.Projection;
 using ESRI.ArcGIS.Client;
 
 using ESRI.ArcGIS.Client.Tasks;

@@ -1,4 +1,3 @@
-using Solvelin.NetTopologySuiteContrib.IO;
 using Solvelin.WebGIS.Kernel.Map.Layers;
 using Solvelin.WebGIS.Kernel.MapResources;
 using Solvelin.WebGIS.Kernel.MapResources.MapResource;
@@ -13,15 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using Solvelin.WebGIS.Kernel;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.DynamicMapService;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.FeatureServer;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.ImageServer;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.ImsMapServer;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.MarMapServer;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.OmniShape;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.ShapeFile;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.TiledMapService;
-using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel.MapService.WmsMapServer;
 
 namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 {

@@ -8,9 +8,6 @@ using Solvelin.WebGIS.Kernel.MapResources.MapResource.ResourceViewModel;
 using Solvelin.WPFTools.Commands;
 using System.Diagnostics;
 using Solvelin.WebGIS.Kernel.General;
-using Solvelin.WebGIS.Kernel.Project.Serial;
-using Solvelin.WebGIS.Kernel.Map.MapLayerHandler;
-using Solvelin.WebGIS.Kernel.Managers;
 
 namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 
 using Solvelin.WebGIS.Kernel.General;
-using Solvelin.WebGIS.Kernel.Map.Serialize;
 using Solvelin.WebGIS.Kernel.Project;
 using Solvelin.WebGIS.Kernel.Project.Definitions;
 using ESRI.ArcGIS.Client;

@@ -243,6 +243,10 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 			: this(ID, InternalID, Name, MinScale, MaxScale, Extent, string.Empty)
 		{ }
 
+		public SubLayer(int ID, string InternalID, string Name, double MinScale, double MaxScale)
+			: this(ID, InternalID, Name, MinScale, MaxScale, null)
+		{ }
+
 		internal void CheckScaleVisiblity(double CurrentScale)
 		{
 			IsScaleVisible = (MinScale < CurrentScale && MaxScale > CurrentScale);

@@ -1,6 +1,5 @@
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.ShpEditor.Export.Data;
-using Solvelin.WebGIS.ServiceLayer.Objects;
 using ESRI.ArcGIS.Client.Geometry;
 using System;
 
@@ -27,24 +26,24 @@ namespace Solvelin.WebGIS.Kernel.Map.Query
             SubLayer lSubLayer = new SubLayer(0, "0", _Layer.LayerName, 0, 0, null);
             lSubLayer.FieldCollection = new SubLayerFieldCollection();
             lSubLayer.FieldCollection.Fields.Add(new SubLayerField("", "" , "", ESRI.ArcGIS.Client.Field.FieldType.OID, 0));
-            foreach (Data.DataColumn lC in ((SolvelinShapefileLayer)_Layer.Layer).ShpContent.ColumnCollection.Columns)
+            foreach (DataColumn lC in ((SolvelinShapefileLayer)_Layer.Layer).ShpContent.ColumnCollection.Columns)
             {
                 lSubLayer.FieldCollection.Fields.Add(new SubLayerField(lC.Name, lC.Name, lC.Name, ParseFieldType(lC.DataType), lC.MaxLength));
             }
             return lSubLayer;
         }
 
-        private ESRI.ArcGIS.Client.Field.FieldType ParseFieldType(Data.DataAdapter.DataValueType cType)
+        private ESRI.ArcGIS.Client.Field.FieldType ParseFieldType(DataAdapter.DataValueType cType)
         {
             switch (cType)
             {
-                case Data.DataAdapter.DataValueType.Number:
+                case DataAdapter.DataValueType.Number:
                     return ESRI.ArcGIS.Client.Field.FieldType.Double;
-                case Data.DataAdapter.DataValueType.String:
+                case DataAdapter.DataValueType.String:
                     return ESRI.ArcGIS.Client.Field.FieldType.String;
-                case Data.DataAdapter.DataValueType.Date:
+                case DataAdapter.DataValueType.Date:
                     return ESRI.ArcGIS.Client.Field.FieldType.Date;
-                case Data.DataAdapter.DataValueType.Unsupported:
+                case DataAdapter.DataValueType.Unsupported:
                 default:
                     return ESRI.ArcGIS.Client.Field.FieldType.Unknown;
             }

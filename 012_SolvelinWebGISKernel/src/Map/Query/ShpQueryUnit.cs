@@ -1,7 +1,6 @@
 using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.ShpEditor.Export.Data;
-using Solvelin.WebGIS.ServiceLayer.Objects;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using System;

@@ -13,7 +13,6 @@ using System.Windows.Media.Animation;
 using Solvelin.WebGIS.Kernel.Map;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WPFTools.Controls;
-using Solvelin.WPFTools.Loaders;
 
 namespace Solvelin.WebGIS.Kernel.Map.UC
 {

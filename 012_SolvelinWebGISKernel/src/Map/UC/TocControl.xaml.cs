@@ -17,7 +17,6 @@ using ESRI.ArcGIS.Client;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WPFTools.Controls;
 using System.Windows.Media.Effects;
-using Solvelin.WPFTools.Dlg;
 using Solvelin.WebGIS.Kernel.Map.Legend;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;

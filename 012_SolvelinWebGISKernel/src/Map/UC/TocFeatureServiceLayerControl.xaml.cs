@@ -8,7 +8,6 @@ using System.Windows.Media.Animation;
 using Solvelin.WebGIS.Kernel.Map;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.ServiceLayer;
-using Solvelin.WebGIS.Kernel.Logic;
 
 namespace Solvelin.WebGIS.Kernel.Map.UC
 {

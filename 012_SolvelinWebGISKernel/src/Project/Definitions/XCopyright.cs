@@ -1,4 +1,3 @@
-using Solvelin.WebGIS.Kernel.HttpTools;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -91,7 +91,7 @@ namespace Solvelin.WebGIS.Kernel.Query.AttributeQuery
         /// <summary>
         /// 屬性查詢單元集合
         /// </summary>
-        private ObservableCollection<AttributeQueryUnit> _QueryUnits;
+        private ObservableCollection<AttributeQueryUnit> _QueryUnits = new ObservableCollection<AttributeQueryUnit>();
 
 
 

@@ -7,7 +7,12 @@
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
-using GeoAPI.Geometries;
+using IPoint = NetTopologySuite.Geometries.Point;
+using IMultiPoint = NetTopologySuite.Geometries.MultiPoint;
+using IPolygon = NetTopologySuite.Geometries.Polygon;
+using IMultiPolygon = NetTopologySuite.Geometries.MultiPolygon;
+using ICurve = NetTopologySuite.Geometries.ILineal;
+using IMultiCurve = NetTopologySuite.Geometries.ILineal;
 using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;

@@ -5,7 +5,9 @@ using System.Linq;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 
-using GeoAPI.Geometries;
+using IGeometry = NetTopologySuite.Geometries.Geometry;
+using ILineString = NetTopologySuite.Geometries.LineString;
+using Coordinate = NetTopologySuite.Geometries.Coordinate;
 
 using NetTopologySuite.Features;
 
@@ -46,7 +48,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
         }
         #region Private Methods
 
-        private static GeoAPI.Geometries.IGeometryFactory _GF = new NetTopologySuite.Geometries.GeometryFactory();
+        private static NetTopologySuite.Geometries.GeometryFactory _GF = new NetTopologySuite.Geometries.GeometryFactory();
 
         private static IGeometry EsriGeometryToNTSGeometry(Geometry Geom)
         {

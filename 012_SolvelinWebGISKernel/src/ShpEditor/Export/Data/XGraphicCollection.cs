@@ -6,7 +6,7 @@ using Solvelin.WPFTools;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
-using GeoAPI.Geometries;
+
 using NetTopologySuite.Features;
 using System;
 using System.Collections.Generic;

@@ -1,0 +1,4 @@
+namespace Solvelin.WebGIS.Kernel.Map
+{
+    public delegate void MapProxyEventHandler(MapProxy sender, MapEventArgs e);
+}

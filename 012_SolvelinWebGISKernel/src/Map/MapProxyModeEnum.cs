@@ -1,0 +1,13 @@
+namespace Solvelin.WebGIS.Kernel.Map
+{
+    /// <summary>
+    /// Navigation mode of a map.
+    /// </summary>
+    public enum MapProxyModeEnum
+    {
+        Default,
+        ZoomIn,
+        ZoomOut,
+        Pan
+    }
+}

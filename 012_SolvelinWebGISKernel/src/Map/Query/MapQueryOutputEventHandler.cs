@@ -1,0 +1,4 @@
+namespace Solvelin.WebGIS.Kernel.Map.Query
+{
+    public delegate void MapQueryOutputEventHandler(MapQueryOutput sender, QueryOutputFeedbackArgs e);
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using ESRI.ArcGIS.Client;
+using Solvelin.WebGIS.Kernel.Map;
+using Solvelin.WebGIS.Kernel.Map.LayerProxy;
+using Solvelin.WebGIS.Kernel.Map.UC;
+
+namespace Solvelin.WebGIS.Kernel.MapManagement
+{
+    /// <summary>
+    /// Base of the map manager's event arguments.
+    /// </summary>
+    public class MapManagerEventArgs : EventArgs
+    {
+    }
+}

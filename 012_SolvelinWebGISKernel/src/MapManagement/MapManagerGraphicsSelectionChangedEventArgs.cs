@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using ESRI.ArcGIS.Client;
+using Solvelin.WebGIS.Kernel.Map;
+using Solvelin.WebGIS.Kernel.Map.LayerProxy;
+using Solvelin.WebGIS.Kernel.Map.UC;
+
+namespace Solvelin.WebGIS.Kernel.MapManagement
+{
+    public class MapManagerGraphicsSelectionChangedEventArgs : MapManagerEventArgs
+    {
+        public IList<Graphic> SelectedGraphics { get; private set; }
+
+        public MapManagerGraphicsSelectionChangedEventArgs(IList<Graphic> cSelectedGraphics)
+        {
+            SelectedGraphics = cSelectedGraphics;
+        }
+    }
+}

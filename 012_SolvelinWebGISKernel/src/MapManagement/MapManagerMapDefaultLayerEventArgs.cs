@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using ESRI.ArcGIS.Client;
+using Solvelin.WebGIS.Kernel.Map;
+using Solvelin.WebGIS.Kernel.Map.LayerProxy;
+using Solvelin.WebGIS.Kernel.Map.UC;
+
+namespace Solvelin.WebGIS.Kernel.MapManagement
+{
+    public class MapManagerMapDefaultLayerEventArgs : MapManagerEventArgs
+    {
+        public GraphicsLayer TargetLayer { get; set; }
+        public MapProxy TargetMap { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Solvelin.WebGIS.Kernel.MapResources
+{
+    public enum MapResourceType
+    {
+        AGSDynamic,
+        AGSTiled,
+        AGSImage,
+        AGSFeatureSingle,
+        IMS,
+        WMS,
+        Mar
+    }
+}
