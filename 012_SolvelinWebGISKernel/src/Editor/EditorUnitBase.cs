@@ -7,6 +7,7 @@ using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WPFTools;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
+using Geometry = ESRI.ArcGIS.Client.Geometry.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 
 namespace Solvelin.WebGIS.Kernel.Editor

@@ -206,8 +206,8 @@ namespace Solvelin.WebGIS.Kernel.GBuilder
             {
                 _MapDraw = new Draw(CurrentMap.Map);
                 _MapDraw.DrawComplete += MapDraw_DrawComplete;
-                _MapDraw.FillSymbol = MeasureSymbols.DefaultFillSymbol;
-                _MapDraw.LineSymbol = MeasureSymbols.DefaultLineSymbol;
+                _MapDraw.FillSymbol = MapToolsSymbols.DefaultFillSymbol;
+                _MapDraw.LineSymbol = MapToolsSymbols.DefaultLineSymbol;
             }
             // Reapplies the current mode, so a tool chosen on the previous map stays active on the
             // new one.

@@ -69,7 +69,7 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
       if (WorldFile.SupportedFormats.FirstOrDefault(x => x.Equals(pFileExtension, StringComparison.InvariantCultureIgnoreCase)) != null)
       {
         string wFileExt = WorldFile.GetExtension(pFileExtension);
-        string wFileExtPlus = String.Format("{0}w", pFileExtension);
+        string wFileExtPlus = String.Format(".{0}w", pFileExtension);
         string pShortFileName = cFileInfo.FullName.Substring(0, cFileInfo.FullName.Length - pFileExtension.Length - 1);
 
         string pWorldFileName = String.Format("{0}{1}", pShortFileName, wFileExt);
@@ -105,7 +105,7 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
         if (WorldFile.SupportedFormats.FirstOrDefault(x => x.Equals(pFileExtension, StringComparison.InvariantCultureIgnoreCase)) != null)
         {
           string pValidWFExt = WorldFile.GetExtension(pFileExtension);
-          string pValidWFExtPlus = String.Format("{0}w", pFileExtension);
+          string pValidWFExtPlus = String.Format(".{0}w", pFileExtension);
           FileInfoProxy pWorldFileInfo = files.Where(x => x.Extension.Equals(pValidWFExt, StringComparison.InvariantCultureIgnoreCase)).Concat(files.Where(x => x.Extension.Equals(pValidWFExtPlus, StringComparison.InvariantCultureIgnoreCase))).FirstOrDefault();
 
           hOutList.Add(DefineImage(hFileInfo, pWorldFileInfo));

@@ -2,7 +2,8 @@
  * Creates shared default symbols for drawn graphics and for info graphics, once, in a static
  * constructor, like MapToolsSymbols.
  */
-using System.Windows.Media;
+using Color = System.Windows.Media.Color;
+using SolidColorBrush = System.Windows.Media.SolidColorBrush;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 

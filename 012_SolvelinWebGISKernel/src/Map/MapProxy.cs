@@ -20,6 +20,7 @@ using Solvelin.WPFTools;
 using Solvelin.WPFTools.Commands;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
+using Geometry = ESRI.ArcGIS.Client.Geometry.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 using Solvelin.WebGIS.Kernel.Interfaces;
 using IGeometry = NetTopologySuite.Geometries.Geometry;

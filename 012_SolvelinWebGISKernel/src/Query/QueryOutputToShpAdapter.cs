@@ -62,8 +62,6 @@ namespace Solvelin.WebGIS.Kernel.Query
             switch (cColumnType)
             {
                 case FieldType.Date:
-                case FieldType.GUID:
-                case FieldType.Unknown:
                     return ShpEditor.Export.Data.DataAdapter.DataValueType.Date;
                 case FieldType.SmallInteger:
                 case FieldType.Integer:
@@ -71,6 +69,7 @@ namespace Solvelin.WebGIS.Kernel.Query
                 case FieldType.Double:
                     return Solvelin.WebGIS.Kernel.ShpEditor.Export.Data.DataAdapter.DataValueType.Number;
                 case FieldType.String:
+                case FieldType.GUID:
                 case FieldType.GlobalID:
                 case FieldType.XML:
                     return Solvelin.WebGIS.Kernel.ShpEditor.Export.Data.DataAdapter.DataValueType.String;

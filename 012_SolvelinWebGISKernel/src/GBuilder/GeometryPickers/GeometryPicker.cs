@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Kernel.GBuilder.CoordFormaters;
 using System;
 using System.Collections.Generic;
 using ESRI.ArcGIS.Client.Geometry;

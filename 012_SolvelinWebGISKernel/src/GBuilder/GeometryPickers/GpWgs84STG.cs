@@ -5,6 +5,7 @@
  * other way: it splits the text on ';', parses each record, undoes the swap and transforms the
  * result back. One transformer instance serves both directions.
  */
+using Solvelin.WebGIS.Kernel.GBuilder.CoordFormaters;
 using System;
 using System.Linq;
 using System.Text;

@@ -189,5 +189,38 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
             return new ESRI.ArcGIS.Client.Geometry.PointCollection(H);
         }
 
+            #region Hand-ons to GeometryHelper and STGeometryParser, callable on the geometry
+
+        public static ESRI.ArcGIS.Client.Geometry.PointCollection ToPointCollection(this ESRI.ArcGIS.Client.Geometry.Geometry Geom)
+        {
+            return GeometryHelper.ToPointCollection(Geom);
+        }
+
+        public static ESRI.ArcGIS.Client.Geometry.Geometry ReverseXY(this ESRI.ArcGIS.Client.Geometry.Geometry Geom, int ConversionFactor)
+        {
+            return GeometryHelper.ReverseXY(Geom, ConversionFactor);
+        }
+
+        public static string CreateSTGeometry(this ESRI.ArcGIS.Client.Geometry.Geometry Geom)
+        {
+            return STGeometry.STGeometryParser.CreateSTGeometry(Geom);
+        }
+
+        public static ESRI.ArcGIS.Client.Geometry.Geometry CreateGeometry(this string STGeometry)
+        {
+            return Kernel.GService.STGeometry.STGeometryParser.CreateGeometry(STGeometry);
+        }
+
+        public static System.Collections.Generic.Dictionary<GeometryType, System.Collections.Generic.IList<ESRI.ArcGIS.Client.Graphic>> CatgorizeGraphics(this System.Collections.Generic.IList<ESRI.ArcGIS.Client.Graphic> Input)
+        {
+            return GeometryHelper.CatgorizeGraphics(Input);
+        }
+
+        public static System.Collections.Generic.Dictionary<GeometryType, System.Collections.Generic.IList<ESRI.ArcGIS.Client.Geometry.Geometry>> CatgorizeGeometries(this System.Collections.Generic.IList<ESRI.ArcGIS.Client.Geometry.Geometry> Input)
+        {
+            return GeometryHelper.CatgorizeGeometries(Input);
+        }
+
+        #endregion
     }
 }

@@ -157,6 +157,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
                     SerializePointCollection(Ring, SB);
                 }
             }
+
+            System.Diagnostics.Debug.WriteLine(SB.ToString());
         }
 
         public static void SerializePointCollection(PointCollection PCollection, StringBuilder SB)

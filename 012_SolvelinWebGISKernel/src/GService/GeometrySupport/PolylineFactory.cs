@@ -105,7 +105,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
     {
       if (_CurrentPointCollection.Count > 1)
       {
-        GeometryHelper.SerializePointCollection(_CurrentPointCollection);
+        GeometryHelper.SerializePointCollection(_CurrentPointCollection, null);
         _CurrentPolyline.Paths.Add(_CurrentPointCollection);
       }
       _CurrentPointCollection = new PointCollection();

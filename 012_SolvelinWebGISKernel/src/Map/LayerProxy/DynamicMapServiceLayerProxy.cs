@@ -3,6 +3,7 @@ using Solvelin.WebGIS.Kernel.Interfaces;
 using Solvelin.WebGIS.Kernel.Map.Legend;
 using Solvelin.WebGIS.ServiceLayer;
 using ESRI.ArcGIS.Client;
+using LayerInfo = ESRI.ArcGIS.Client.LayerInfo;
 using ESRI.ArcGIS.Client.Geometry;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@
  */
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
+using Geometry = ESRI.ArcGIS.Client.Geometry.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 using IPoint = NetTopologySuite.Geometries.Point;
 using IMultiPoint = NetTopologySuite.Geometries.MultiPoint;

@@ -89,9 +89,9 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Import
                         // Byte-array values are turned into strings with ConvertToUTF8String.
                         // Every other value is stored as the reader returned it.
                         if (value is byte[])
-                            feature.Attributes.AddAttribute(name, ((byte[])value).ConvertToUTF8String());
+                            feature.Attributes.Add(name, ((byte[])value).ConvertToUTF8String());
                         else
-                            feature.Attributes.AddAttribute(name, value);
+                            feature.Attributes.Add(name, value);
                     }
 
                     this.Features.Add(feature);

@@ -1,0 +1,12 @@
+namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
+{
+    public enum GeometryTaskModeEnum
+    {
+        Default,
+        CutAtPoint,
+        CutQuick,
+        Generalize,
+        SelectTarget,
+        BufferDef
+    }
+}
