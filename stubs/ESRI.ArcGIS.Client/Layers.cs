@@ -84,17 +84,17 @@ namespace ESRI.ArcGIS.Client
 
     public class LayerCollection : ObservableCollection<Layer>
     {
-        private readonly Map _Map;
+        internal Map Owner { get; set; }
 
         internal LayerCollection(Map map)
         {
-            _Map = map;
+            Owner = map;
         }
 
         protected override void InsertItem(int index, Layer item)
         {
             base.InsertItem(index, item);
-            _Map.Attach(item);
+            Owner.Attach(item);
         }
 
         protected override void RemoveItem(int index)

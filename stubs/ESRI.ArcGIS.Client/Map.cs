@@ -23,7 +23,19 @@ namespace ESRI.ArcGIS.Client
             Background = System.Windows.Media.Brushes.White;
         }
 
-        public LayerCollection Layers { get; private set; }
+        private LayerCollection _Layers;
+        /// <summary>The map's layers; a collection set here becomes the map's own.</summary>
+        public LayerCollection Layers
+        {
+            get { return _Layers; }
+            set
+            {
+                _Layers = value ?? new LayerCollection(this);
+                _Layers.Owner = this;
+                foreach (var layer in _Layers)
+                    Attach(layer);
+            }
+        }
 
         public bool WrapAroundIsActive { get { return false; } }
 

@@ -221,15 +221,15 @@ namespace Solvelin.WebGIS.Kernel.Editor
                 case 1:
                     drawMode = MapDrawMode.Point;
                     break;
-                case 7:
+                case 8:
                     drawMode = MapDrawMode.MultiPoint;
                     break;
                 case 3:
-                case 9:
+                case 13:
                     drawMode = MapDrawMode.Line;
                     break;
                 case 5:
-                case 11:
+                case 15:
                     drawMode = MapDrawMode.Polygon;
                     break;
                 default:
@@ -237,7 +237,7 @@ namespace Solvelin.WebGIS.Kernel.Editor
             }
             if (Map != null)
             {
-                Map.SetMapDrawMode(drawMode);
+                Map.SetMapDrawMode(new MapDrawMode[] { drawMode });
             }
         }
     }

@@ -35,22 +35,22 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
         public ElementLayer TargetLayer
         {
             get { return _TargetLayer; }
-            private set { _TargetLayer = value; RaisePropertyChanged(MemberHelper.GetMemberName(() => TargetLayer)); }
+            private set { _TargetLayer = value; NotifyPropertyChanged(() => TargetLayer); }
         }
         public ImageLayerProxy TargetLayerProxy
         {
             get { return _TargetLayerProxy; }
-            set { _TargetLayerProxy = value; NotifyPropertyChanged(MemberHelper.GetMemberName(() => TargetLayerProxy)); }
+            set { _TargetLayerProxy = value; NotifyPropertyChanged(() => TargetLayerProxy); }
         }
         public GeoRefPoints GeoRefPoints
         {
             get { return _GeoRefPoints; }
-            set { _GeoRefPoints = value; RaisePropertyChanged(MemberHelper.GetMemberName(() => GeoRefPoints)); }
+            set { _GeoRefPoints = value; NotifyPropertyChanged(() => GeoRefPoints); }
         }
         public GeoRefPointDef CurrentPoint
         {
             get { return _CurrentPoint; }
-            set { _CurrentPoint = value; NotifyPropertyChanged(MemberHelper.GetMemberName(() => CurrentPoint)); }
+            set { _CurrentPoint = value; NotifyPropertyChanged(() => CurrentPoint); }
         }
         public ICommand GeoRefEditorDefaultCommand { get; set; }
         private void GeoRefEditorDefault(object Param)

@@ -88,7 +88,7 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
         private void ImagePostLoad(ImageLayerProxy cLayer)
         {
             //If the layer hasn't got valid extent, we need to set the extent to the map in resolution 1:1
-            if (cLayer.Layer.FullExtent == null) { GeoRefSupport.SetTmpExtent(cLayer.Layer, _MapManager.ActiveMap); }
+            if (cLayer.Layer.FullExtent == null) { GeoRefSupport.SetTmpExtent((ElementLayer)cLayer.Layer, _MapManager.ActiveMap); }
             cLayer.Georeference += Layer_Georeference;
         }
 

@@ -695,7 +695,7 @@ namespace Solvelin.WebGIS.Kernel.Map
                 {
                     Color = new SolidColorBrush(cGraphicDisplayParams.BoundaryColor),
                     Size = cGraphicDisplayParams.PointSize,
-                    Style = cGraphicDisplayParams.MarkerStyle,
+                    Style = (SimpleMarkerSymbol.SimpleMarkerStyle)cGraphicDisplayParams.MarkerStyle,
                     Angle = cGraphicDisplayParams.MarkerAngle
                 };                
             }
@@ -705,7 +705,7 @@ namespace Solvelin.WebGIS.Kernel.Map
                 {
                     Color = new SolidColorBrush(cGraphicDisplayParams.BoundaryColor),
                     Width = cGraphicDisplayParams.LineWidth,
-                    Style = cGraphicDisplayParams.LineStyle
+                    Style = (SimpleLineSymbol.LineStyle)cGraphicDisplayParams.LineStyle
                 };
             }
             else if (cGeometry is Polygon || cGeometry is Envelope)
@@ -1260,7 +1260,7 @@ namespace Solvelin.WebGIS.Kernel.Map
             MapLayerProxy mylayer = this.Layers[LayerIndex];
             LayerTocUnit mylayerlegeng = this.LayerTocUnits[LayerIndex];
 
-            UIElement myLegend = mylayer.LegendDef;
+            var myLegend = mylayer.LegendDef;
 
             this.Layers.Remove(mylayer);
             this.LayerTocUnits.Remove(mylayerlegeng);
@@ -2041,7 +2041,7 @@ namespace Solvelin.WebGIS.Kernel.Map
             }
             else
             {
-                this.MapDrawProxy.SetMode(DrawMode);
+                this.MapDrawProxy.SetMode(DrawMode, null);
             }
         }
 

@@ -993,7 +993,7 @@ namespace Solvelin.WebGIS.Kernel.MapManagement
                         {
                             if (SLayerProxy is IMSMapServiceLayerProxy)
                             {
-                                if (((IMSMapServiceLayerProxy) SLayerProxy).Layer.ServiceName == LMapResourceServiceName)
+                                if (((IMSMapServiceLayer)((IMSMapServiceLayerProxy) SLayerProxy).Layer).ServiceName == LMapResourceServiceName)
                                 {
                                     LMatch = true;
                                 }

@@ -9,12 +9,12 @@ using Solvelin.WebGIS.Kernel.Map.UC;
 namespace Solvelin.WebGIS.Kernel.MapManagement
 {
     /// <summary>
-    /// A map is being deactivated.
+    /// A map is being deactivated: it is the ActiveMap of these arguments until the change is done.
     /// </summary>
     public class MapManagerMapDeactivateEventArgs : MapManagerMapChangedEventArgs
     {
-        public MapManagerMapDeactivateEventArgs(string cActiveMapID, MapProxy cActiveMap, MapProxy cPreviousMap, FrameworkElement cActiveMapComponent)
-            : base(cActiveMapID, cActiveMap, cPreviousMap, cActiveMapComponent)
+        public MapManagerMapDeactivateEventArgs(string cMapID, MapProxy cMap, FrameworkElement cMapComponent)
+            : base(cMapID, cMap, null, cMapComponent)
         {
         }
     }

@@ -415,7 +415,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 
 			IEnumerable<FileInfo> FileInfos;
 			String EMsg;
-			FileManager Fmngr = new FileManager();
+			ShpFileManager Fmngr = new ShpFileManager();
 			if (Fmngr.LoadShp(out FileInfos, out EMsg) == false) {
 				if (String.IsNullOrWhiteSpace(EMsg) == false) {
 					MessageBox.Show(EMsg);
@@ -776,7 +776,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 			}
 
 			String EMsg;
-			FileManager Fmngr = new FileManager();
+			ShpFileManager Fmngr = new ShpFileManager();
 			if (!Fmngr.SaveZip(Y, out EMsg)) {
 				CurrentZipFile = null;
 			}

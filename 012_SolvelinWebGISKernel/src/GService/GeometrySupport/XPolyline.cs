@@ -177,7 +177,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
             MapPoint tmpPoint;
             switch (Output.IntersectionType)
             {                
-                case LinesIntersectionHelper.IntersectionType.NotFound:
+                case LinesIntersectionHelper.IntersectionType.None:
                     break;
                 case LinesIntersectionHelper.IntersectionType.Intersection:
                     tmpPoint = new MapPoint(Output.IntersectionPoint.X, Output.IntersectionPoint.Y);

@@ -13,7 +13,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
     {
         private static NetTopologySuite.Geometries.GeometryFactory _NTSGeometryFactory = new NetTopologySuite.Geometries.GeometryFactory();
 
-        public static ESRI.ArcGIS.Client.Geometry.Geometry ToAGSGeometry(NetTopologySuite.Geometries.Geometry Geometry)
+        public static ESRI.ArcGIS.Client.Geometry.Geometry ToAGSGeometry(this NetTopologySuite.Geometries.Geometry Geometry)
         {
             if (Geometry as NetTopologySuite.Geometries.Point != null)
             {
@@ -158,7 +158,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
 
         public static NetTopologySuite.Geometries.MultiPoint ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.MultiPoint Geometry)
         {
-            return _NTSGeometryFactory.CreateMultiPoint(Geometry.Points.ToNTSGeometry()) as NetTopologySuite.Geometries.MultiPoint;
+            return _NTSGeometryFactory.CreateMultiPointFromCoords(Geometry.Points.ToNTSGeometry()) as NetTopologySuite.Geometries.MultiPoint;
         }
 
         public static NetTopologySuite.Geometries.MultiLineString ToNTSGeometry(this ESRI.ArcGIS.Client.Geometry.Polyline Geometry)

@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Kernel.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

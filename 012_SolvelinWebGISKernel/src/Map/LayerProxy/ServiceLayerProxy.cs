@@ -127,7 +127,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
         {
             if (!(string.IsNullOrWhiteSpace(this.SourceUrl)))
             {
-                Process.Start(Support.CheckUrl(this.SourceUrl));
+                Process.Start(new ProcessStartInfo(General.Support.CheckUrl(this.SourceUrl)) { UseShellExecute = true });
             }
         }
 
@@ -136,7 +136,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
         /// </summary>
         public void ShowMetadata()
         {           
-            Process.Start(Support.CheckUrl(this.Metadata.Uri));
+            Process.Start(new ProcessStartInfo(General.Support.CheckUrl(this.Metadata.Uri)) { UseShellExecute = true });
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
         {
             //fire MapLayerQueryPrepare not at service, but at sublayer level (and a little bit workarounded via SublayerEventArgs and Sender-Information)
             if (MapLayerHandlerDef.OnSubLayerQueryPrepare != null)
-                MapLayerHandlerDef.OnSubLayerQueryPrepare(this, new Solvelin.WebGIS.Kernel.SubLayerEventArgs() { TargetSubLayer = sender });
+                MapLayerHandlerDef.OnSubLayerQueryPrepare(this, new SubLayerEventArgs() { TargetSubLayer = sender });
         }
     }
 }

@@ -13,7 +13,7 @@ using System.Windows.Input;
 
 namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 {
-	public delegate void SubLayerEventHandler(object sender, EventArgs e);
+	public delegate void SubLayerEventHandler(SubLayer sender, EventArgs e);
 
 	public class SubLayerEventArgs
 	{
@@ -264,7 +264,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 
 		public void ShowMetadata()
 		{
-			Process.Start(new Uri(Support.CheckUrl(Metadata.Uri)).AbsoluteUri);
+			Process.Start(new ProcessStartInfo(new Uri(General.Support.CheckUrl(Metadata.Uri)).AbsoluteUri) { UseShellExecute = true });
 		}
 
 		private void VisibilityChanged()

@@ -101,7 +101,7 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
             {
                 var bindingExpression = checkInstance.GetBindingExpression(CheckBox.IsCheckedProperty);
                 var oldBingind = bindingExpression.ParentBinding;
-                checkInstance.SetBinding(CheckBox.IsCheckedProperty, new Binding());
+                checkInstance.SetBinding(CheckBox.IsCheckedProperty, new System.Windows.Data.Binding());
                 checkInstance.IsChecked = !checkInstance.IsChecked;
                 checkInstance.SetBinding(CheckBox.IsCheckedProperty, oldBingind);
             }

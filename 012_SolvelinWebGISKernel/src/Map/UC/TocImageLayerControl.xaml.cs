@@ -94,8 +94,8 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
             if (bCheckAll)
             {
                 BindingExpression exp = cb.GetBindingExpression(CheckBox.IsCheckedProperty);
-                Binding b = exp.ParentBinding;
-                cb.SetBinding(CheckBox.IsCheckedProperty, new Binding());
+                System.Windows.Data.Binding b = exp.ParentBinding;
+                cb.SetBinding(CheckBox.IsCheckedProperty, new System.Windows.Data.Binding());
                 cb.IsChecked = !cb.IsChecked;
                 cb.SetBinding(CheckBox.IsCheckedProperty, b);
             }

@@ -143,8 +143,8 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
             if (bCheckAll)
             {
                 BindingExpression exp = cb.GetBindingExpression(CheckBox.IsCheckedProperty);
-                Binding b = exp.ParentBinding;
-                cb.SetBinding(CheckBox.IsCheckedProperty, new Binding());
+                System.Windows.Data.Binding b = exp.ParentBinding;
+                cb.SetBinding(CheckBox.IsCheckedProperty, new System.Windows.Data.Binding());
                 cb.IsChecked = !cb.IsChecked;
                 cb.SetBinding(CheckBox.IsCheckedProperty, b);
             }
@@ -157,7 +157,7 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
             cel.Width = 8;
             cel.Height = 8;
             cel.Fill = new SolidColorBrush(Colors.Gray);
-            cel.SetBinding(Image.VisibilityProperty, new Binding("IsSelected") { Converter = new BoolToVisibilityConverter() });
+            cel.SetBinding(Image.VisibilityProperty, new System.Windows.Data.Binding("IsSelected") { Converter = new BoolToVisibilityConverter() });
 
             Grid grid = new Grid();            
             grid.DataContext = cDef;

@@ -185,7 +185,7 @@ namespace Solvelin.WebGIS.Kernel.Project.XML
         {
             XElement xMapLayers = new XElement("MapLayers");
 
-            var Layers = MapDef.Map.Initialized ? MapDef.Map.Layers : MapDef.Map.InitialMapLayers;
+            IEnumerable<MapLayerProxy> Layers = MapDef.Map.Initialized ? MapDef.Map.Layers : MapDef.Map.InitialMapLayers;
 
             foreach (MapLayerProxy Layer in Layers)
             {

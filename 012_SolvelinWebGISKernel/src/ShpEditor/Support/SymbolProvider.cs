@@ -1,6 +1,9 @@
 using System;
 using System.Windows.Media;
-using System.Windows.Shapes;
+using Ellipse = System.Windows.Shapes.Ellipse;
+using Line = System.Windows.Shapes.Line;
+using Rectangle = System.Windows.Shapes.Rectangle;
+using Shape = System.Windows.Shapes.Shape;
 using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 using Geometry = ESRI.ArcGIS.Client.Geometry.Geometry;

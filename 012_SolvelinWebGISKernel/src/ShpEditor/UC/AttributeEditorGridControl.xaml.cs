@@ -37,7 +37,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.UC
                     DataPresenter.Columns.Add(new DataGridTextColumn()
                     {
                         Header = column.Name,
-                        Binding = new Binding(property) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus }
+                        Binding = new System.Windows.Data.Binding(property) { Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.LostFocus }
                     });
                 }
             }

@@ -111,8 +111,8 @@ namespace Solvelin.WebGIS.Kernel.Map.Query.Feedback
             {
                 SubLayer = _SubLayer,
                 FieldName = _SubLayer.OIDField.DBName,
-                Features = new Kernel.Map.Query.Feedback.FeedbackGraphic[]{
-                        new Kernel.Map.Query.Feedback.FeedbackGraphic(null, lOIDValue, null, null)
+                Features = new Kernel.Map.Query.FeedbackGraphic[]{
+                        new Kernel.Map.Query.FeedbackGraphic(null, lOIDValue, null, null)
                     },
                 CompletedCallback = OIDQueryCompleted
             };

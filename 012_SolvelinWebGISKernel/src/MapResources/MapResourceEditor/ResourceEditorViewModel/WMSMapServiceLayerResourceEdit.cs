@@ -96,7 +96,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources.MapResourceEditor.ResourceEditorVi
             }
             
             SetResourceProperties(cResource);
-            CheckSubLayerSettings(cResource);
+            CheckSubLayerSettings(cr);
             return lResult;
         }
 

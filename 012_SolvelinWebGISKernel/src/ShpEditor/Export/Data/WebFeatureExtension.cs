@@ -67,7 +67,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
             else if (Geom is MultiPoint)
             {
                 PointCollection Points = ((MultiPoint)Geom).Points;
-                _G = _GF.CreateMultiPoint(EsriPointCoolectionToNTSCoordinates(Points));
+                _G = _GF.CreateMultiPointFromCoords(EsriPointCoolectionToNTSCoordinates(Points));
             }
             else if (Geom is Polyline)
             {

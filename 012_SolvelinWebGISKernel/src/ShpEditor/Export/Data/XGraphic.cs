@@ -48,7 +48,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
             set { _RowSelectMode = value; NotifyPropertyChanged("RowSelectMode"); }
         }
 
-        private XGraphicEditModeEnum _RowEditMode = XGraphicEditModeEnum.View;
+        private XGraphicEditModeEnum _RowEditMode = XGraphicEditModeEnum.Default;
         public XGraphicEditModeEnum RowEditMode
         {
             get { return _RowEditMode; }
