@@ -221,7 +221,7 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
         {
             ResetMode();
             ResetPoints();
-            if (_MapManager.ActiveMap.Map.Layers.Contains(_TargetLayer))
+            if (_MapManager.ActiveMap.Map.Layers.Contains(_DrawLayer))
             {
                 _MapManager.ActiveMap.Map.Layers.Remove(_DrawLayer);
             }

@@ -1,4 +1,3 @@
-using System;
 using System.Windows.Controls;
 using Solvelin.Toolbar;
 
@@ -16,12 +15,7 @@ namespace Solvelin.WebGIS.Kernel.Measurement
             InitializeComponent();
             ToolbarManager = new ToolbarManager();
             ToolbarManager.AddToolbar(XToolbar);
-            // after the tool's own command: a second press of the same tool switches it off
-            XToolbar.OnToolbarItemClick += (s, e) => Dispatcher.BeginInvoke(new Action(() =>
-            {
-                var vm = DataContext as MeasureManager;
-                if (vm != null) vm.ToolBoxEventCommand.Execute(null);
-            }));
+            General.ToolbarCommandHelper.HookEventCommand(this, XToolbar);
         }
     }
 }

@@ -80,10 +80,11 @@ namespace Solvelin.WebGIS.Kernel.Project
 
         public byte[] CreateProjectSource()
         {
-            ProjectWritter.WriteProject(AppName);
+            XDocument project = ProjectWritter.WriteProject(AppName);
 
             using (MemoryStream mStream = new MemoryStream())
             {
+                project.Save(mStream);
                 return mStream.ToArray();
             }
         }

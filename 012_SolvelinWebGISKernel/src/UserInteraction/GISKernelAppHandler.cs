@@ -1,6 +1,16 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using ESRI.ArcGIS.Client;
 using Solvelin.WebGIS.Kernel.General;
+using Solvelin.WebGIS.Kernel.GService.GeometrySupport;
+using Solvelin.WebGIS.Kernel.Map.LayerProxy;
+using Solvelin.WebGIS.Kernel.Map.Query;
+using Solvelin.WebGIS.Kernel.Query;
+using Solvelin.WebGIS.Kernel.Query.QueryPresenter;
+using Solvelin.WebGIS.Kernel.Query.UC;
+using Solvelin.WebGIS.Kernel.ShpEditor.Export;
+using Solvelin.WebGIS.Kernel.ShpEditor.Export.Data;
 
 namespace Solvelin.WebGIS.Kernel.UserInteraction
 {
@@ -19,9 +29,55 @@ namespace Solvelin.WebGIS.Kernel.UserInteraction
             StaticMembers.GISKernelAppHandler = this;
         }
 
-        internal void NotifyQueryOutputToShapefileCompleted(IList<string> cFiles)
+        /// <summary>
+        /// Uloží výsledky dotazu do shapefilů (jeden na podvrstvu a typ geometrie) do zvolené
+        /// složky a ohlásí zapsané soubory.
+        /// </summary>
+        internal void ExportQueryOutputToShapefile(MapQueryOutput cOutput, bool cUseAliases)
         {
-            QueryOutputToShapefileCompleted?.Invoke(this, cFiles);
+            if (cOutput == null)
+                return;
+            string folder = ShapeFileManager.PickFileName();
+            if (string.IsNullOrWhiteSpace(folder))
+                return;
+
+            var data = new ShapeFileData();
+            var manager = new WebShpManager();
+            var adapter = new QueryOutputToShpAdapter();
+            string err;
+            foreach (SubLayerQueryOutput output in QueryOutputViewHelper.SubLayers(cOutput))
+            {
+                IList<OutputFeature> features = QueryOutputViewHelper.PresentFeatures(output);
+                XColumnCollection columns = adapter.CreateColumnColection(output.SubLayer, features, cUseAliases);
+                List<Graphic> graphics = features.Where(f => f.OriginalGraphic != null && f.OriginalGraphic.Geometry != null)
+                    .Select(f => ToExportGraphic(f.OriginalGraphic, output.SubLayer, columns, cUseAliases)).ToList();
+                foreach (var group in GeometryHelper.CatgorizeGraphics(graphics))
+                {
+                    var shp = new XShapeFile(output.SubLayer.LayerName, group.Key, group.Value, columns, Guid.NewGuid().ToString());
+                    manager.WriteSHP(new WebShapefileFactory().CreateWebSHP(shp), data, out err);
+                }
+            }
+            List<string> files = ShapeFileManager.SaveData(folder, data, out err);
+            QueryOutputToShapefileCompleted?.Invoke(this, files);
+        }
+
+        /// <summary>
+        /// The feature's geometry with its values under the names of the export columns.
+        /// </summary>
+        private static Graphic ToExportGraphic(Graphic cFeature, SubLayer cSubLayer, XColumnCollection cColumns, bool cUseAliases)
+        {
+            var graphic = new Graphic() { Geometry = cFeature.Geometry };
+            foreach (SubLayerField field in cSubLayer.FieldCollection.Fields)
+            {
+                if (cColumns.FindColumn(field.Name) == null)
+                    continue;
+                object value;
+                cFeature.Attributes.TryGetValue(field.DBName, out value);
+                if (cUseAliases && field.DomainValues != null && value != null && field.DomainValues.ContainsKey(value))
+                    value = field.DomainValues[value];
+                graphic.Attributes[field.Name] = value == null ? null : value.ToString();
+            }
+            return graphic;
         }
     }
 }

@@ -88,9 +88,9 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
         if (IsXCoord)
         {
           _Format = "{0}E";
-          if (_Temp > 180)
+          if (_Temp < 0)
           {
-            _Temp -= 180.0;
+            _Temp = Math.Abs(_Temp);
             _Format = "{0}W";
           }
         }
@@ -104,7 +104,7 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
           }
         }
 
-        return string.Format(_Format, CurrentFormat.ValueToString(Value));
+        return string.Format(_Format, CurrentFormat.ValueToString(_Temp));
       }
 
       return CurrentFormat.ValueToString(Value);

@@ -8,7 +8,20 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
     public abstract class BasicTask
     {
         #region "Sruktura"
-        protected readonly GeometryService GService = new GeometryService("http://203.0.113.10/ArcGIS/rest/services/Geometry/GeometryServer");
+        /// <summary>
+        /// The geometry service of the remote tasks, at the address of the application resource
+        /// GeometryServiceUrl; made when a remote task first uses it.
+        /// </summary>
+        protected GeometryService GService
+        {
+            get { return _GService ?? (_GService = new GeometryService(GetGeometryServiceUrl())); }
+        }
+        private GeometryService _GService;
+
+        private static string GetGeometryServiceUrl()
+        {
+            return System.Windows.Application.Current.Resources["GeometryServiceUrl"] as string;
+        }
         
         #endregion
 

@@ -197,7 +197,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
                 NewPCol.Add(_CentralPoint.Clone());
             }
 
-            if (!GeometryValidator.CheckGeometry(PCollection, GType))
+            if (!GeometryValidator.CheckGeometry(NewPCol, GType))
             {
                 NewPCol = null;
             }

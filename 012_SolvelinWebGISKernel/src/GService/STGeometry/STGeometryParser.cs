@@ -33,11 +33,11 @@ namespace Solvelin.WebGIS.Kernel.GService.STGeometry
         /// <summary>
         /// 座標群
         /// </summary>
-        private static Regex _STGeometryCoordGroup = new Regex(@"\({1,1}[0-9\-\., ]+\){1,1}");
+        private static Regex _STGeometryCoordGroup = new Regex(@"\({1,1}[0-9\-\+eE\., ]+\){1,1}");
         /// <summary>
         /// 座標
         /// </summary>
-        private static Regex _STGeometryCoords = new Regex(@"[0-9\-\., ]+");
+        private static Regex _STGeometryCoords = new Regex(@"[0-9\-\+eE\., ]+");
 
         public enum GeometryType
         {

@@ -261,7 +261,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask.Unit
             TrimExtendTask giTask = new TrimExtendTask();
             giTask.TaskCompleted += new EventHandler<BasicTaskEventArgs>(Task_TaskCompleted);
             giTask.TaskFailed += new EventHandler<BasicTaskFailedEventArgs>(Task_TaskFailed);
-            giTask.TrimExtend(U, T);
+            giTask.TrimExtend(T, U);
         }
 
         private void Task_TaskCompleted(object sender, BasicTaskEventArgs e)
