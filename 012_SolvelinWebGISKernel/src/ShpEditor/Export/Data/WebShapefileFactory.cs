@@ -106,8 +106,9 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
             {
                 if (tRing is PolygonHole)
                 {
-                    Holes.Add(tIndex++);
+                    Holes.Add(tIndex);
                 }                
+                tIndex++;
                 Output.Rings.Add(new PointCollection(tRing));
             }
         }
