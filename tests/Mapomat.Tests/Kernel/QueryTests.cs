@@ -1,0 +1,83 @@
+using System;
+using System.Linq;
+using System.Threading;
+using ESRI.ArcGIS.Client.Geometry;
+using Solvelin.WebGIS.Kernel.Map.LayerProxy;
+using Solvelin.WebGIS.Kernel.Map.Query;
+using Solvelin.WebGIS.Kernel.Query.AttributeQuery;
+using Solvelin.WebGIS.ServiceLayer.IMS.ArcXML;
+using Xunit;
+
+namespace Mapomat.Tests.Kernel
+{
+    public class QueryTests
+    {
+        private const string Reply = "<ARCXML version=\"1.1\"><RESPONSE><FEATURES>" +
+            "<FEATURE><FIELDS><FIELD name=\"PARCELY.NAZEV\" value=\"Praha\" /><FIELD name=\"KOD\" value=\"554782\" /></FIELDS>" +
+            "<POLYGON><RING><POINT x=\"0\" y=\"0\" /><POINT x=\"10\" y=\"0\" /><POINT x=\"10\" y=\"10\" /><POINT x=\"0\" y=\"0\" /></RING></POLYGON></FEATURE>" +
+            "</FEATURES></RESPONSE></ARCXML>";
+
+        private static QueryUnitBase RunImsQuery(LocalHttpServer srv, int queries)
+        {
+            using (var ui = new UiThread())
+            {
+                QueryUnitBase completed = null;
+                var done = new ManualResetEventSlim();
+                var unit = new IMSQueryUnit(new SubLayer(0, "0", "parcely", 0, 0), srv.BaseUrl + "ims", u => { completed = u; done.Set(); });
+                for (int i = 0; i < queries; i++)
+                    unit.AddQuery(ArcXMLProvider.ArcXMLAttributeFilter(true, "KOD > 0", "0"));
+
+                ui.Run(() => unit.Execute());
+
+                Assert.True(done.Wait(TimeSpan.FromSeconds(10)));
+                Assert.Same(unit, completed);
+                return unit;
+            }
+        }
+
+        [Fact]
+        public void ImsQuery_CompletesOnceAllQueriesAnsweredWithShortFieldNames()
+        {
+            using (var srv = new LocalHttpServer().Reply("/ims", Reply))
+            {
+                var unit = RunImsQuery(srv, 2);
+
+                Assert.Equal(2, srv.Requests.Count);
+                Assert.Equal(2, unit.Features.Count);
+                var feature = unit.Features[0];
+                Assert.Equal("Praha", feature.Attributes["NAZEV"]);
+                Assert.Equal("554782", feature.Attributes["KOD"]);
+                Assert.Equal(100, ((Polygon)feature.Geometry).Extent.Width * 10);
+                Assert.Null(unit.ErrMessage);
+            }
+        }
+
+        [Fact]
+        public void ImsQuery_EmptyReplyEndsWithAMessage()
+        {
+            using (var srv = new LocalHttpServer().Reply("/ims", ""))
+            {
+                var unit = RunImsQuery(srv, 1);
+
+                Assert.Empty(unit.Features);
+                Assert.Equal("Empty output.", unit.ErrMessage);
+            }
+        }
+
+        [Fact]
+        public void AttributeQueryManager_KeepsTheAddedQueryAndHandsItToTheQuery()
+        {
+            var manager = new AttributeQueryManager();
+            AttributeQueryUnit performed = null;
+            manager.OnPerformQuery += (s, e) => performed = e.QueryUnit;
+
+            manager.AddUnit("Velké parcely", "Katastr", "http://localhost/ims", "parcely", "VYMERA > 1000");
+            manager.PerformQuery(manager.QueryUnits.Single());
+
+            Assert.Equal("VYMERA > 1000", performed.WhereClause);
+            Assert.Equal("parcely", performed.SubLayerName);
+            manager.RemoveUnit(performed);
+            Assert.Empty(manager.QueryUnits);
+        }
+    }
+}
