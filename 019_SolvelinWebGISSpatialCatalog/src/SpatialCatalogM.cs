@@ -144,8 +144,8 @@ namespace Solvelin.WebGIS.SpatialCatalog
             this.ClearOutputCommand = new GeneralCommand(this.ClearOutput, this.ClearOutputCanExecute);
             this.CMDExecuteCommand = new RelayCommand<EventArgs>(this.CMDExecute, this.CMDExecuteCanExecute);
 
-            _LayerDefNC.LayerDefInitialization();
             LayerDefs = new ObservableCollection<LayerDef>();
+            _LayerDefNC.LayerDefInitialization();
         }
 
         private void ClearOutputContent()

@@ -5,7 +5,6 @@ using Solvelin.WebGIS.Kernel;
 using Solvelin.WebGIS.Kernel.Interfaces;
 using Solvelin.WPFTools.Net;
 using Solvelin.WebGIS.MapServerManagement.Net;
-using Solvelin.WPFTools.ViewModels;
 using Solvelin.WebGIS.MapServer.WebIO;
 using Newtonsoft;
 using Newtonsoft.Json;

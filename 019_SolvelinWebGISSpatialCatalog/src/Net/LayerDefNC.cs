@@ -28,7 +28,7 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
                 {
                     LayerDefTaskArgs.RequestId = NextRequestID();
                     NotifyRequestSended();                    
-                    client.BeginExecute(WebSpatialCatalogTask.LayerDefInit,
+                    client.BeginExecute(WebSpatialCatalogTask.LayerDefinitions,
                                         LayerDefTaskArgs,
                                         result => Application.Current.Dispatcher.BeginInvoke(new Action(() => client_ExecuteCompleted(client.EndExecute(result), null))),
                                         null);
@@ -46,7 +46,7 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
         
         private void client_ExecuteCompleted(WebSpatialCatalogOutputArgs cArgs, String cMessage) 
         {
-            SetCommunicatorState(CommunicatorState.Idle);
+            SetCommunicatorState(CommunicatorState.Ready);
 
             if (cArgs == null)
             {
@@ -59,6 +59,7 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
             if (OutErrMessage != null)
             { 
                 NotifyTaskFailed(OutErrMessage);
+                return;
             }
             
             if (!CheckRequestID(cArgs.RequestId)) 

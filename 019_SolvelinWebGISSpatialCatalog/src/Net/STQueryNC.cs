@@ -50,7 +50,7 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
         
         private void client_ExecuteCompleted(WebSpatialCatalogOutputArgs cData, Exception ex) 
         {
-            SetCommunicatorState(CommunicatorState.Idle);
+            SetCommunicatorState(CommunicatorState.Ready);
 
             if (cData == null)
             {

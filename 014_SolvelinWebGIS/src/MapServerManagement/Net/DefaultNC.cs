@@ -5,7 +5,6 @@ using Solvelin.WPFTools.Net;
 using Newtonsoft.Json;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using Solvelin.WPFTools.ViewModels;
 using System.Windows;
 using System.Windows.Resources;
 
@@ -95,12 +94,12 @@ namespace Solvelin.WebGIS.MapServerManagement.Net
 
 
         /// <summary>
-        /// Resets the communicator to Idle, then replaces the reply with a fresh result carrying
+        /// Resets the communicator to Ready, then replaces the reply with a fresh result carrying
         /// only the error text whenever the exception yields one.
         /// </summary>
         private void client_ExecuteCompleted(WebMapServerOutputArgs cData, Exception ex, Action<WebMapServerOutputArgs> cCallback)
         {
-            SetCommunicatorState(NetCommunicator.CommunicatorState.Idle);
+            SetCommunicatorState(NetCommunicator.CommunicatorState.Ready);
             string lErrMsg = ParseExErrMessage(ex);
 
             WebMapServerOutputArgs lResult = cData;
