@@ -36,6 +36,7 @@ namespace ApplicationBase
         private void ShowMainView()
         {
             AppDataContext.InitializePanels();
+            AppDataContext.InitializeGISModule();
             Application.Current.MainWindow.Content = new MainView() { DataContext = AppDataContext };
         }
     }

@@ -1,9 +1,12 @@
 using Solvelin.FloatPanel;
 using Solvelin.MapoMat.Config;
+using Solvelin.AppModules.Interfaces;
+using Solvelin.WebGIS.App;
 using Solvelin.WebGIS.Project;
 using Solvelin.WPFTools;
 using System;
 using System.Collections.ObjectModel;
+using System.Configuration;
 using System.Linq;
 using System.Windows;
 
@@ -30,6 +33,8 @@ namespace ApplicationBase
         /// </summary>
         public ObservableCollection<FrameworkElement> Toolbars { get; private set; }
 
+        public IGISModule GISModule { get; private set; }
+
         public CustomDataContext()
         {
             Toolbars = new ObservableCollection<FrameworkElement>();
@@ -54,6 +59,30 @@ namespace ApplicationBase
         {
             PanelManager = new AppFloatingPanelManager(new FloatingPanelManager());
             ProjectManager = new ProjectManager(PanelManager);
+        }
+
+        /// <summary>
+        /// Spustí GIS modul nad panel managerem, ukáže nástrojové lišty jádra, předá jádro manažeru
+        /// projektů a načte startovní projekt; správce mapových serverů se spouští, je-li zadán MapServerUrl.
+        /// </summary>
+        internal void InitializeGISModule()
+        {
+            GISModule = new Solvelin.AppModules.GISModule.GISModule(PanelManager);
+            GISModule.Initialize(null);
+            GISKernel kernel = (GISKernel)GISModule.GISKernel;
+            foreach (FrameworkElement toolbar in new FrameworkElement[] { kernel.MapToolbar, kernel.TocToolbar, kernel.ScalePicker, kernel.SimpleDrawToolbar,
+                kernel.GeometryTaskToolbar, kernel.BufferToolbar, kernel.MapQueryToolbar, kernel.SpatialCatalogCommandLineUC })
+            {
+                Toolbars.Add(toolbar);
+            }
+            ProjectManager.SetGISKernel(kernel);
+            ProjectManager.SetAppName(ConfigurationManager.AppSettings["AppName"]);
+            ProjectManager.LoadProject();
+            if (Application.Current.Resources.Contains("MapServerUrl") && !string.IsNullOrWhiteSpace((string)Application.Current.Resources["MapServerUrl"]))
+            {
+                // No sign-in service belongs to the program, so the configuration is asked for with an empty login token.
+                kernel.InitializeMapServerManager(string.Empty);
+            }
         }
 
         /// <summary>

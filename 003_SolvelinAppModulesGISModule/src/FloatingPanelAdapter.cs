@@ -143,7 +143,7 @@ namespace Solvelin.AppModules.GISModule
     {
       if (pE.ActiveMap != null)
       {
-        this.OpenMap(pE.ActiveMapID, pE.ActiveMap, pE.ActiveMapComponent, true);
+        this.OpenMap(pE.ActiveMapID, pE.ActiveMap, (Solvelin.WebGIS.Kernel.Map.UC.MapComponent)pE.ActiveMapComponent, true);
       }
 
     }
@@ -241,7 +241,7 @@ namespace Solvelin.AppModules.GISModule
       FloatingPanelEventEnum _ev = e.Action;
 
 
-      if (_ev == FloatingPanelEventEnum.OnPanelClose || _ev == FloatingPanelEventEnum.OnPanelCloseToView)
+      if (_ev == FloatingPanelEventEnum.Close)
       {
         if (this.PanelManager.CheckPanelPresence(_panel))
         {
@@ -252,12 +252,12 @@ namespace Solvelin.AppModules.GISModule
         }
       } 
       
-      if (e.Action == FloatingPanelEventEnum.OnPanelCloseToView)
+      if (e.Action == FloatingPanelEventEnum.Close)
       {
         this.PanelClosed?.Invoke(this, new FloatingPanelAdapterPanelClosedEventArgs(e.FloatingPanel));
       }
       
-      if (e.Action == FloatingPanelEventEnum.OnPanelRemove)
+      if (e.Action == FloatingPanelEventEnum.Remove)
       {
         this.PanelManager.RemovePanel(e.FloatingPanel);
       } 

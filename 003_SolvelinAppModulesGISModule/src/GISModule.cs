@@ -40,9 +40,6 @@ namespace Solvelin.AppModules.GISModule
 
       if (this.GISKernel != null)
         this.GISKernel.Initialize();
-
-
-      this.MapFloatingPanelAdapter = StaticMembers.PanelAdapter;
     }
 
 
@@ -57,6 +54,7 @@ namespace Solvelin.AppModules.GISModule
     {
       Initializer _module = new Initializer(this.GISKernel as GISKernel);
       _module.Initialize();
+      this.MapFloatingPanelAdapter = StaticMembers.PanelAdapter;
 
       if (cCallback != null)
       {

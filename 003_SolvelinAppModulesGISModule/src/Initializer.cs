@@ -8,9 +8,7 @@ using Solvelin.WebGIS.Kernel.MapManagement;
 using Solvelin.WebGIS.Kernel.Measurement;
 using Solvelin.WebGIS.Kernel.Query;
 using Solvelin.WebGIS.Kernel.Query.UC;
-using Solvelin.WebGIS.Kernel.Report;
 using Solvelin.WebGIS.Kernel.ShpEditor;
-using Solvelin.WebGIS.Kernel.SpatialCatalog;
 using Solvelin.WebGIS.Kernel.UserInteraction;
 
 using System;
@@ -63,6 +61,7 @@ namespace Solvelin.AppModules.GISModule
       // pokud se spouští pod událostí selekce mapové služby ze stromové struktury v MapLayerManageru
       this.GISKernel.MapManager.OnSubLayerQueryPrepare += new EventHandler<MapManagerSubLayerEventArgs>(MapManager_OnSubLayerQueryPrepare);
       this.GISKernel.MapManager.OnRemoveMap += new EventHandler<MapManagerRemoveMapEventArgs>(MapManager_OnRemoveMap);
+      this.GISKernel.MapManager.OnActiveMapChanged += (s, e) => StaticMembers.PanelAdapter.SetActiveMap(e);
 
       // reactions on ToolbarShpEditor. Nepotřebuji centralizvat univerzální obsluhův GIS jádru, protože editor je v tomto konkrétním programu. 
       // Pokud budu chtít swx striktně odtrhnout jádro od vlastních edtorů, bude se obsluha dělat jí vlastními UCčky.

@@ -1,0 +1,44 @@
+/*
+ * The "add map services" panel: the ArcGIS Server catalogue picker of the kernel, and files
+ * (shapefiles through the shapefile editor, raster images through the map handler).
+ */
+using System.Windows.Input;
+using Solvelin.WebGIS.App.Map;
+using Solvelin.WebGIS.App.ShpEditor;
+using Solvelin.WebGIS.Kernel.MapManagement;
+using Solvelin.WebGIS.Kernel.MapResources;
+using Solvelin.WPFTools;
+using Solvelin.WPFTools.Commands;
+
+namespace Solvelin.WebGIS.App.MapResources
+{
+    public class MapResourcePicker : ViewModelBase
+    {
+        public MapResourcePickerAGS MapResourcePickerAGS { get; private set; }
+        public ShpEditorHandler ShpEditorHandler { get; private set; }
+        public MapHandler MapHandler { get; private set; }
+
+        public ICommand DefaultCommand { get; set; }
+
+        public MapResourcePicker(MapResourceManager cMapResourceManager, MapManager cMapManager, ShpEditorHandler cShpEditorHandler, MapHandler cMapHandler)
+        {
+            MapResourcePickerAGS = new MapResourcePickerAGS(cMapResourceManager, cMapManager);
+            ShpEditorHandler = cShpEditorHandler;
+            MapHandler = cMapHandler;
+            DefaultCommand = new GeneralCommand(Default, x => true);
+        }
+
+        private void Default(object cParam)
+        {
+            switch (cParam.ToString())
+            {
+                case "SHP":
+                    ShpEditorHandler.ShpEditor.LoadShapeFile();
+                    break;
+                case "IMG":
+                    MapHandler.LoadImages();
+                    break;
+            }
+        }
+    }
+}
