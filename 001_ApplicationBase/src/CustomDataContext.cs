@@ -35,6 +35,13 @@ namespace ApplicationBase
 
         public IGISModule GISModule { get; private set; }
 
+        public IPresentationModule PresentationModule { get; private set; }
+
+        /// <summary>
+        /// Otevře panel tisku do PDF a exportu georeferencovaného obrázku.
+        /// </summary>
+        public System.Windows.Input.ICommand ShowPresentationCommand { get; private set; }
+
         public CustomDataContext()
         {
             Toolbars = new ObservableCollection<FrameworkElement>();
@@ -75,6 +82,7 @@ namespace ApplicationBase
             {
                 Toolbars.Add(toolbar);
             }
+            InitializePresentationModule();
             ProjectManager.SetGISKernel(kernel);
             ProjectManager.SetAppName(ConfigurationManager.AppSettings["AppName"]);
             ProjectManager.LoadProject();
@@ -83,6 +91,23 @@ namespace ApplicationBase
                 // No sign-in service belongs to the program, so the configuration is asked for with an empty login token.
                 kernel.InitializeMapServerManager(string.Empty);
             }
+        }
+
+        /// <summary>
+        /// Modul prezentací nad GIS modulem: formáty stránek a šablona layoutu, pohled v panelu.
+        /// </summary>
+        private void InitializePresentationModule()
+        {
+            PresentationModule = new Solvelin.AppModules.PresentationModule.PresentationModule();
+            PresentationModule.Initialize(GISModule);
+            var pages = ApplicationBase.Presentation.PageInfo.StandardPages();
+            var templates = new ILayoutTemplateDef[] { new ApplicationBase.Presentation.LayoutTemplateDef() };
+            PresentationModule.LayoutManager.SetPages(pages, pages[0]);
+            PresentationModule.LayoutManager.SetTemplates(templates);
+            PresentationModule.GeorefImageManager.SetPages(pages, pages[0]);
+            PresentationModule.GeorefImageManager.SetTemplates(templates);
+            PanelManager.AddPanel(PresentationModule.View, "DFPxPresentation", "Tisk a export", true, true);
+            ShowPresentationCommand = new Solvelin.WPFTools.Commands.GeneralCommand(x => PanelManager.ShowPanel("DFPxPresentation"), x => true);
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace ESRI.ArcGIS.Client
 
         public event EventHandler<ExtentEventArgs> ExtentChanged;
 
-        /// <summary>Never raised: the stand-in loads no images.</summary>
+        /// <summary>The stand-in loads no images: a layer is done (100 %) as soon as it is added.</summary>
         public event EventHandler<ProgressEventArgs> Progress;
 
         private Envelope _Extent;
@@ -65,7 +65,7 @@ namespace ESRI.ArcGIS.Client
         }
 
         /// <summary>Map units a screen pixel stands for.</summary>
-        private double Resolution
+        public double Resolution
         {
             get { return Extent == null || ActualWidth <= 0 ? double.NaN : Math.Max(Extent.Width / ActualWidth, Extent.Height / Math.Max(ActualHeight, 1)); }
         }
@@ -132,6 +132,8 @@ namespace ESRI.ArcGIS.Client
                 layer.Initialized += first;
                 layer.Initialize();
             }
+            if (Progress != null)
+                Progress(this, new ProgressEventArgs() { Progress = 100 });
         }
     }
 

@@ -62,8 +62,9 @@ namespace Solvelin.WebGIS.Kernel.GeoRef
         {
             double rad = cAngle * Math.PI / 180;
             CellWidth = cCellWidth * Math.Cos(rad);
-            HorizontalSkew = -cCellWidth * Math.Sin(rad);
-            VerticalSkew = -cCellHeight * Math.Sin(rad);
+            // 0 - x: a zero skew is written as 0, not -0
+            HorizontalSkew = 0 - cCellWidth * Math.Sin(rad);
+            VerticalSkew = 0 - cCellHeight * Math.Sin(rad);
             CellHeight = cCellHeight * Math.Cos(rad);
             // the file holds the centre of the upper-left pixel, half a pixel in from the corner
             TopLeftX = cX + (CellWidth + HorizontalSkew) / 2;

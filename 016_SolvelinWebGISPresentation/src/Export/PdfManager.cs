@@ -10,6 +10,13 @@ namespace Solvelin.WebGIS.Presentation.Export
         PdfDocument _Document;
         XPdfFontOptions _Options;
 
+        static PdfManager()
+        {
+            // PDFsharp 6 finds the Windows fonts only when asked to.
+            if (System.OperatingSystem.IsWindows())
+                PdfSharp.Fonts.GlobalFontSettings.UseWindowsFontsUnderWindows = true;
+        }
+
         /// <summary>
         /// Creates pdf document from rendered layout
         /// </summary>

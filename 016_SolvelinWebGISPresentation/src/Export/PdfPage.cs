@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Presentation.Support;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using System;
@@ -88,15 +89,15 @@ namespace Solvelin.WebGIS.Presentation.Export
             Point pPoint = pTrans.Transform(new Point(0, 0));
 
             XUnit pFontsize = XUnit.FromMillimeter(ScreenInfo.PixelsToMilimeters((int)Input.FontSize));
-            XFontStyle pStyle = XFontStyle.Regular;
+            XFontStyleEx pStyle = XFontStyleEx.Regular;
             if (Input.FontStyle == FontStyles.Italic && Input.FontWeight != FontWeights.Normal)
-                pStyle = XFontStyle.BoldItalic;
+                pStyle = XFontStyleEx.BoldItalic;
             else
             {
                 if (Input.FontStyle == FontStyles.Italic)
-                    pStyle = XFontStyle.Italic;
+                    pStyle = XFontStyleEx.Italic;
                 if (Input.FontWeight != FontWeights.Normal)
-                    pStyle = XFontStyle.Bold;
+                    pStyle = XFontStyleEx.Bold;
             }
             XFont pFont = new XFont(Input.FontFamily.Source, pFontsize, pStyle, _Options);
             var pPoint2 = new XPoint(XUnit.FromMillimeter(ScreenInfo.PixelsToMilimeters((int)pPoint.X)),
@@ -119,7 +120,7 @@ namespace Solvelin.WebGIS.Presentation.Export
                 {
 
                     WriteableBitmap pBmp = new WriteableBitmap((BitmapSource)(Input.Source as BitmapImage));
-                    var pImage = XImage.FromBitmapSource(pBmp);
+                    var pImage = ToXImage(pBmp);
                     DrawXImage(Input, Root, pImage);
                 }
                 else
@@ -140,7 +141,7 @@ namespace Solvelin.WebGIS.Presentation.Export
             JpegBitmapEncoder pBitmapEncoder = new JpegBitmapEncoder();
             pBitmapEncoder.Frames.Add(BitmapFrame.Create(Target));
 
-            var pImage = XImage.FromBitmapSource(Target);
+            var pImage = ToXImage(Target);
             DrawXImage(Input, Root, pImage);
         }
         void RenderObjectAsBitmap(FrameworkElement Input, FrameworkElement Root)
@@ -151,7 +152,7 @@ namespace Solvelin.WebGIS.Presentation.Export
             BmpBitmapEncoder pBitmapEncoder = new BmpBitmapEncoder();
             pBitmapEncoder.Frames.Add(BitmapFrame.Create(Target));
 
-            var pImage = XImage.FromBitmapSource(Target);
+            var pImage = ToXImage(Target);
             DrawXImage(Input, Root, pImage);
         }
         void DrawXImage(FrameworkElement Input, FrameworkElement Root, XImage Image)
@@ -165,6 +166,19 @@ namespace Solvelin.WebGIS.Presentation.Export
                 XUnit.FromMillimeter(ScreenInfo.PixelsToMilimeters((int)Input.ActualHeight))
                 );
             _Gfx.DrawImage(Image, pRect);
+        }
+
+        /// <summary>
+        /// PDFsharp 6 takes a WPF bitmap as a PNG stream.
+        /// </summary>
+        static XImage ToXImage(BitmapSource Source)
+        {
+            var pEncoder = new PngBitmapEncoder();
+            pEncoder.Frames.Add(BitmapFrame.Create(Source));
+            var pStream = new System.IO.MemoryStream();
+            pEncoder.Save(pStream);
+            pStream.Position = 0;
+            return XImage.FromStream(pStream);
         }
 
         void GetChildren(DependencyObject FE, IList<DependencyObject> Objects)

@@ -234,7 +234,7 @@ namespace Solvelin.WebGIS.Presentation.GeorefImage
 
         private byte[] GetContentImage()
         {
-            return CurrentImageFormat.RenderObject(CurrentLayout.MapTemplate);
+            return CurrentImageFormat.RenderObject(CurrentLayout.MapTemplate.MyMap);
         }
 
         private byte[] GetContentGeoRef()

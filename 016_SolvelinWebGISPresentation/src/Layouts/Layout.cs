@@ -15,21 +15,15 @@ using ESRI.ArcGIS.Client.Geometry;
 
 using Solvelin.WebGIS.Kernel.Map.Layers;
 using Solvelin.WebGIS.Kernel.Map;
-using Solvelin.WebGIS.Kernel.DataRequest;
 
-using Solvelin.WebGIS.Presentation.ComboBoxDataSupport;
 using Solvelin.WebGIS.Presentation.PresentationSupport;
 using Solvelin.WebGIS.Presentation.ImageSupport.MapImages;
-using Solvelin.WebGIS.Presentation.DefinitionIO;
-using Solvelin.WebGIS.Presentation.Data;
 using Solvelin.AppModules.Interfaces;
 
 using Solvelin.WebGIS.Presentation.MapProxyExtensions;
-using Solvelin.WebGIS.Presentation.RedliningSupport;
 using System.ComponentModel;
 
 using Solvelin.WebGIS.Presentation.Support;
-using Solvelin.WebGIS.Presentation.Visuals;
 using Solvelin.WebGIS.Presentation.UC;
 namespace Solvelin.WebGIS.Presentation.Layouts
 {

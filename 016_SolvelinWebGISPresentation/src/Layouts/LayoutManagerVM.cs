@@ -3,14 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Solvelin.AppModules.Interfaces;
 using Solvelin.WebGIS.Presentation.PresentationSupport;
-using Solvelin.WebGIS.Presentation.Visuals;
-using Solvelin.WebGIS.Presentation.ComboBoxDataSupport;
-using Solvelin.WebGIS.Kernel.RunInformation;
 using System.Windows.Controls;
 using Solvelin.WPFTools.Commands;
 using System.Collections.ObjectModel;
 using Solvelin.WebGIS.Kernel.Map;
-using Solvelin.WebGIS.Kernel.SecurityInfo.Rules;
 using System.Windows;
 using Solvelin.WebGIS.Kernel.MapManagement;
 using Solvelin.WebGIS.Presentation.Export;
@@ -385,7 +381,10 @@ namespace Solvelin.WebGIS.Presentation.Layouts
                 {
                     PdfManager PM = new PdfManager();
                     var T = PM.CreatePdf(this);
-                    T.Save(d.OpenFile());
+                    using (var pStream = d.OpenFile())
+                    {
+                        T.Save(pStream);
+                    }
                 }
             }
         }

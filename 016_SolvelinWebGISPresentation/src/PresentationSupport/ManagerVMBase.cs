@@ -1,3 +1,4 @@
+using Solvelin.WebGIS.Presentation.Support;
 using Solvelin.AppModules.Interfaces;
 using Solvelin.WebGIS.Kernel.MapManagement;
 using Solvelin.WebGIS.Presentation.Layouts;
