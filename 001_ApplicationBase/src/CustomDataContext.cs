@@ -83,6 +83,10 @@ namespace ApplicationBase
                 Toolbars.Add(toolbar);
             }
             InitializePresentationModule();
+            var mapoMatModule = new Solvelin.AppModules.MapoMatModule.MapoMatModule(GISModule);
+            Toolbars.Add(mapoMatModule.Toolbar);
+            mapoMatModule.EnableEditing(ConfigManager.Mode.ExtendedMode);
+            ConfigManager.ExtendedModeChanged += (s, e) => mapoMatModule.EnableEditing(ConfigManager.Mode.ExtendedMode);
             ProjectManager.SetGISKernel(kernel);
             ProjectManager.SetAppName(ConfigurationManager.AppSettings["AppName"]);
             ProjectManager.LoadProject();

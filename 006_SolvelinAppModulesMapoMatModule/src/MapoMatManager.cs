@@ -19,7 +19,7 @@ namespace Solvelin.AppModules.MapoMatModule
 
 		internal void Initialize()
 		{
-			StaticMembers.GISKernelHandler = new GISKernelHandler(_GISKernel);
+			Support.StaticMembers.GISKernelHandler = new GISKernelHandler(_GISKernel);
 		}
 	}
 }

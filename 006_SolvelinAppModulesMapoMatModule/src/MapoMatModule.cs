@@ -25,6 +25,15 @@ namespace Solvelin.AppModules.MapoMatModule
 			}
 		}
 
+		/// <summary>
+		/// Switches the editing toolbars of the GIS kernel on or off (the extended mode of the settings).
+		/// </summary>
+		public void EnableEditing(bool Enable)
+		{
+			if (Support.StaticMembers.GISKernelHandler != null)
+				Support.StaticMembers.GISKernelHandler.EnableEditing(Enable);
+		}
+
 		public FrameworkElement Toolbar
 		{
 			get { return _ReportManager.ReportManagerUC; }

@@ -124,7 +124,7 @@ namespace Solvelin.AppModules.MapoMatModule
 		}
 		private void UpdateMapDrawMode(bool EnableDraw, DrawMode DrawMode)
 		{
-			if (_MapDraw == null && EnableDraw) SetMapDraw();
+			if (_MapDraw == null && EnableDraw && CurrentMap != null) SetMapDraw();
 
 			EnableMapDraw(EnableDraw);
 			MapDrawSetMode(DrawMode);
@@ -158,7 +158,7 @@ namespace Solvelin.AppModules.MapoMatModule
 					
 						MapPoint point = geom as MapPoint;
 						string dotazInfo = String.Format("http://mapreports.example/MapReport/Report.aspx?S_RepType=01&S_ShpDefType=shape&S_ShpDef=point%28{0}%20{1}%29",Math.Round(point.X),Math.Round(point.Y));
-						Process.Start(dotazInfo);
+						Process.Start(new ProcessStartInfo(dotazInfo) { UseShellExecute = true });
 
 						break;
 
@@ -166,7 +166,7 @@ namespace Solvelin.AppModules.MapoMatModule
 
 						MapPoint point2 = geom as MapPoint;
 						string dotazBiotope = String.Format("http://mapreports.example/MapReport/Report.aspx?S_RepType=02&S_ShpDefType=shape&S_ShpDef=point%28{0}%20{1}%29",Math.Round(point2.X),Math.Round(point2.Y));
-						Process.Start(dotazBiotope);
+						Process.Start(new ProcessStartInfo(dotazBiotope) { UseShellExecute = true });
 
 						break;
 				}

@@ -12,6 +12,7 @@ namespace Solvelin.AppModules.MapoMatModule.UC
 		public ReportUC()
 		{
 			InitializeComponent();
+			Solvelin.WebGIS.Kernel.General.ToolbarCommandHelper.HookEventCommand(this, XToolbar);
 		}
 	}
 }

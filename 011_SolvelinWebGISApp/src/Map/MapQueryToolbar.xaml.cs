@@ -12,6 +12,7 @@ namespace Solvelin.WebGIS.App.Map
         public MapQueryToolbar()
         {
             InitializeComponent();
+            Kernel.General.ToolbarCommandHelper.HookEventCommand(this, XToolbar);
         }
     }
 }
