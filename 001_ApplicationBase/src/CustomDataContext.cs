@@ -38,9 +38,9 @@ namespace ApplicationBase
         public IPresentationModule PresentationModule { get; private set; }
 
         /// <summary>
-        /// Otevře panel tisku do PDF a exportu georeferencovaného obrázku.
+        /// Otevře panel zadaný svým ID (tisk a export, vyhledávání RUIAN).
         /// </summary>
-        public System.Windows.Input.ICommand ShowPresentationCommand { get; private set; }
+        public System.Windows.Input.ICommand ShowPanelCommand { get; private set; }
 
         public CustomDataContext()
         {
@@ -66,6 +66,7 @@ namespace ApplicationBase
         {
             PanelManager = new AppFloatingPanelManager(new FloatingPanelManager());
             ProjectManager = new ProjectManager(PanelManager);
+            ShowPanelCommand = new Solvelin.WPFTools.Commands.GeneralCommand(x => PanelManager.ShowPanel((string)x), x => true);
         }
 
         /// <summary>
@@ -87,6 +88,7 @@ namespace ApplicationBase
             Toolbars.Add(mapoMatModule.Toolbar);
             mapoMatModule.EnableEditing(ConfigManager.Mode.ExtendedMode);
             ConfigManager.ExtendedModeChanged += (s, e) => mapoMatModule.EnableEditing(ConfigManager.Mode.ExtendedMode);
+            PanelManager.AddPanel(new Solvelin.Ruian.RuianModule(kernel).View, "DFPxRuian", "RUIAN - katastry a parcely", true, true);
             ProjectManager.SetGISKernel(kernel);
             ProjectManager.SetAppName(ConfigurationManager.AppSettings["AppName"]);
             ProjectManager.LoadProject();
@@ -111,7 +113,6 @@ namespace ApplicationBase
             PresentationModule.GeorefImageManager.SetPages(pages, pages[0]);
             PresentationModule.GeorefImageManager.SetTemplates(templates);
             PanelManager.AddPanel(PresentationModule.View, "DFPxPresentation", "Tisk a export", true, true);
-            ShowPresentationCommand = new Solvelin.WPFTools.Commands.GeneralCommand(x => PanelManager.ShowPanel("DFPxPresentation"), x => true);
         }
 
         /// <summary>

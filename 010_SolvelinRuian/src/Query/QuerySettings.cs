@@ -7,17 +7,21 @@ namespace Solvelin.Ruian.Query
   public class QuerySettings
   {
     /// <summary>
+    /// Adresa veřejného dálkového přístupu RUIAN, ze které vychází adresy dotazů.
+    /// </summary>
+    public static string UrlRuian { get; set; } = "http://vdp.cuzk.cz/vdp/ruian";
+    /// <summary>
     /// URL k dotazu pro katastrální území
     /// </summary>
-    public const string UrlKatastry = "http://vdp.cuzk.cz/vdp/ruian/katastralniuzemi";
+    public static string UrlKatastry { get { return UrlRuian + "/katastralniuzemi"; } }
     /// <summary>
     /// ULr k dotazu pro identifikaci Parcely.
     /// </summary>
-    public const string UrlParcely = "http://vdp.cuzk.cz/vdp/ruian/parcely";
+    public static string UrlParcely { get { return UrlRuian + "/parcely"; } }
     /// <summary>
     /// URL pro identifikaci vlastníků.
     /// </summary>
-    public const string UrlVlastnici = "http://vdp.cuzk.cz/vdp/ruian/vlastnici";
+    public static string UrlVlastnici { get { return UrlRuian + "/vlastnici"; } }
     /// <summary>
     /// URL pro webovou identifikaci
     /// </summary>

@@ -63,7 +63,7 @@ namespace Solvelin.Ruian.Query
     private string CreateQuery()
     {
       string lRawQuery = string.Format("vyhledej?ob.nazev=&ku.nazev={0}&ku.kod={1}&kug.sort=NAZEV&search=Vyhledat"
-        , this._Params.KuNazev
+        , Uri.EscapeDataString(this._Params.KuNazev ?? string.Empty)
         ,this._Params.KuKod
         );
       if (this._Params.Stranka > 1)

@@ -24,7 +24,7 @@ namespace Solvelin.Ruian.Query
         internal void LoadDetails()
         { 
             var _cisloParams = string.Format("/{0}", _Parcela.KnId);
-            var _mesto = Solvelin.Ruian.WebSupport.WebSupp.UrlCombine("http://vdp.cuzk.cz/vdp/ruian/parcely", _cisloParams);
+            var _mesto = Solvelin.Ruian.WebSupport.WebSupp.UrlCombine(QuerySettings.UrlParcely, _cisloParams);
             using (Solvelin.Ruian.WebSupport.WebHandler _handler = new Solvelin.Ruian.WebSupport.WebHandler())
             {
                 _handler.ResultCallback = ParseSource;

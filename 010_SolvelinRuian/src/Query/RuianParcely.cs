@@ -62,7 +62,7 @@ namespace Solvelin.Ruian.Query
                 _query = string.Format("{0}&pag.page={1}", _query, _Params.Stranka);
             }
 
-            return WebSupp.UrlCombine("http://vdp.cuzk.cz/vdp/ruian/parcely", _query);
+            return WebSupp.UrlCombine(QuerySettings.UrlParcely, _query);
         }
 
         private ParcelaData ParseSource(string cHtmlSource)

@@ -20,7 +20,7 @@ namespace Solvelin.Ruian.QuerySupport
     /// <param name="cElementName"></param>
     /// <returns></returns>
     /// <remarks></remarks>
-    internal static IEnumerable<XElement> FindDescendantsByElementName(XDocument cDocument, string cElementName)
+    internal static IEnumerable<XElement> FindDescendantsByElementName(this XDocument cDocument, string cElementName)
     {
       return cDocument.Descendants().Where(x => x.Name.LocalName.Equals(cElementName, StringComparison.InvariantCultureIgnoreCase));
     }
@@ -32,7 +32,7 @@ namespace Solvelin.Ruian.QuerySupport
     /// <param name="cElementName"></param>
     /// <returns></returns>
     /// <remarks></remarks>
-    internal static IEnumerable<XElement> FindDescendantsByElementName(XElement cElement, string cElementName)
+    internal static IEnumerable<XElement> FindDescendantsByElementName(this XElement cElement, string cElementName)
     {
       return cElement.Descendants().Where(x => x.Name.LocalName.Equals(cElementName, StringComparison.InvariantCultureIgnoreCase));
     }
@@ -44,7 +44,7 @@ namespace Solvelin.Ruian.QuerySupport
     /// <param name="cElementName"></param>
     /// <returns></returns>
     /// <remarks></remarks>
-    internal static XElement FindDescendantByElementName(XElement cElement, string cElementName)
+    internal static XElement FindDescendantByElementName(this XElement cElement, string cElementName)
     {
       return FindDescendantsByElementName(cElement, cElementName).FirstOrDefault();
     }
@@ -83,7 +83,7 @@ namespace Solvelin.Ruian.QuerySupport
     /// <param name="cElementValue"></param>
     /// <returns></returns>
     /// <remarks></remarks>
-    internal static XElement FindXElementByValue(IEnumerable<XElement> cElements, string cElementValue)
+    internal static XElement FindXElementByValue(this IEnumerable<XElement> cElements, string cElementValue)
     {
       return FindXElementsByValue(cElements, cElementValue).FirstOrDefault();
     }
