@@ -1,6 +1,6 @@
 /*
- * Hosts a horizontal toolbar and exposes it through Toolbar, so callers add items to the inner
- * control directly.
+ * Hosts the horizontal toolbar of the map tools (zoom in, zoom out, pan) over the active map,
+ * its DataContext, and exposes it through Toolbar.
  */
 using System.Windows;
 using System.Windows.Controls;
@@ -20,6 +20,7 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
         public MapToolbar()
         {
             InitializeComponent();
+            General.ToolbarCommandHelper.HookEventCommand(this, XToolbar);
         }
     }
 }
