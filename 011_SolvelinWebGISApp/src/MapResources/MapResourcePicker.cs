@@ -1,5 +1,6 @@
 /*
- * The "add map services" panel: the ArcGIS Server catalogue picker of the kernel, and files
+ * The "add map services" panel: the ArcGIS Server catalogue picker of the kernel (servers added
+ * by the user or through the kernel's AddGISServer), and files
  * (shapefiles through the shapefile editor, raster images through the map handler).
  */
 using System.Windows.Input;
@@ -20,6 +21,20 @@ namespace Solvelin.WebGIS.App.MapResources
 
         public ICommand DefaultCommand { get; set; }
 
+        private string _NewServerUrl;
+        /// <summary>
+        /// The address of an ArcGIS Server catalogue the user adds to the picker's list.
+        /// </summary>
+        public string NewServerUrl
+        {
+            get { return _NewServerUrl; }
+            set
+            {
+                _NewServerUrl = value;
+                NotifyPropertyChanged("NewServerUrl");
+            }
+        }
+
         public MapResourcePicker(MapResourceManager cMapResourceManager, MapManager cMapManager, ShpEditorHandler cShpEditorHandler, MapHandler cMapHandler)
         {
             MapResourcePickerAGS = new MapResourcePickerAGS(cMapResourceManager, cMapManager);
@@ -37,6 +52,10 @@ namespace Solvelin.WebGIS.App.MapResources
                     break;
                 case "IMG":
                     MapHandler.LoadImages();
+                    break;
+                case "AddServer":
+                    if (!string.IsNullOrWhiteSpace(NewServerUrl))
+                        MapResourcePickerAGS.AddServer(NewServerUrl, NewServerUrl, string.Empty);
                     break;
             }
         }
