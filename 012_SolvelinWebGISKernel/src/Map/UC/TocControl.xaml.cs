@@ -59,6 +59,7 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
             });
             
             LayerMoveEnableCommand = new RelayCommand<EventArgs>(new Action<EventArgs>(LayerMoveEnable), new Func<EventArgs, bool>(LayerMoveEnableCanExecute));         
+            Loaded += (s, e) => LayerMoveEnableCommand.Execute(e);
         }
 
 
