@@ -11,13 +11,13 @@ namespace Solvelin.Ruian.WebSupport
     /// </summary>
     public class WebHandler : IDisposable
     {
-        private readonly WebClient _Client = new CookieWebClient() { Encoding = Encoding.UTF8 };
+        private readonly CookieWebClient _Client = new CookieWebClient() { Encoding = Encoding.UTF8 };
 
         public Action<string> ResultCallback { get; set; }
 
         public void Query(WebQueryParams cParams)
         {
-            ((CookieWebClient)_Client).Cookies = cParams.Cookies;
+            _Client.Cookies = cParams.Cookies;
             Uri uri = new Uri(cParams.RequestUrl);
             if (cParams.PostContent == null)
             {

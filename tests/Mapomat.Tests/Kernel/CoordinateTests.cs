@@ -101,8 +101,8 @@ namespace Mapomat.Tests.Kernel
         public void StGeometryParser_PolygonWithHoleRoundTripsAndHashes()
         {
             var polygon = new Polygon();
-            polygon.Rings.Add(Ring(0, 0, 0, 10, 10, 10, 10, 0, 0, 0));
-            polygon.Rings.Add(Ring(2, 2, 4, 2, 4, 4, 2, 4, 2, 2));
+            polygon.Rings.Add(Geo.Points(0, 0, 0, 10, 10, 10, 10, 0, 0, 0));
+            polygon.Rings.Add(Geo.Points(2, 2, 4, 2, 4, 4, 2, 4, 2, 2));
 
             string text = STGeometryParser.CreateSTGeometry(polygon);
             var back = Assert.IsType<Polygon>(STGeometryParser.CreateGeometry(text));
@@ -143,12 +143,5 @@ namespace Mapomat.Tests.Kernel
             Assert.Equal(4, picker.GetGeometries(picker.GetText(points)).Length);
         }
 
-        private static PointCollection Ring(params double[] xy)
-        {
-            var pc = new PointCollection();
-            for (int i = 0; i < xy.Length; i += 2)
-                pc.Add(new MapPoint(xy[i], xy[i + 1]));
-            return pc;
-        }
     }
 }

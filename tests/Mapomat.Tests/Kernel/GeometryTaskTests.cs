@@ -11,25 +11,18 @@ namespace Mapomat.Tests.Kernel
 {
     public class GeometryTaskTests
     {
-        private static PointCollection Points(params double[] xy)
-        {
-            var pc = new PointCollection();
-            for (int i = 0; i < xy.Length; i += 2)
-                pc.Add(new MapPoint(xy[i], xy[i + 1]));
-            return pc;
-        }
 
         private static Graphic Line(params double[] xy)
         {
             var line = new Polyline();
-            line.Paths.Add(Points(xy));
+            line.Paths.Add(Geo.Points(xy));
             return new Graphic() { Geometry = line };
         }
 
         private static Graphic Square(double x, double y, double size)
         {
             var polygon = new Polygon();
-            polygon.Rings.Add(Points(x, y, x + size, y, x + size, y + size, x, y + size, x, y));
+            polygon.Rings.Add(Geo.Points(x, y, x + size, y, x + size, y + size, x, y + size, x, y));
             return new Graphic() { Geometry = polygon };
         }
 
@@ -113,7 +106,7 @@ namespace Mapomat.Tests.Kernel
         public void Topology_FindsTheCrossingOfASelfCrossingPolygon()
         {
             var bowtie = new Polygon();
-            bowtie.Rings.Add(Points(0, 0, 10, 10, 10, 0, 0, 10, 0, 0));
+            bowtie.Rings.Add(Geo.Points(0, 0, 10, 10, 10, 0, 0, 10, 0, 0));
 
             IList<MapPoint> errors;
             string message;

@@ -6,19 +6,12 @@ namespace Mapomat.Tests.Kernel
 {
     public class MeasureTests
     {
-        private static PointCollection Points(params double[] xy)
-        {
-            var pc = new PointCollection();
-            for (int i = 0; i < xy.Length; i += 2)
-                pc.Add(new MapPoint(xy[i], xy[i + 1]));
-            return pc;
-        }
 
         [Fact]
         public void Polyline_LengthsAndOutputInKilometres()
         {
             var line = new Polyline();
-            line.Paths.Add(Points(0, 0, 3000, 4000, 3000, 5000));
+            line.Paths.Add(Geo.Points(0, 0, 3000, 4000, 3000, 5000));
 
             MeasureResultDef result = MeasureManager.Measure(line, MeasureMode.PolyLine);
 
@@ -39,7 +32,7 @@ namespace Mapomat.Tests.Kernel
         public void Polygon_PerimeterAndAreaInHectares()
         {
             var polygon = new Polygon();
-            polygon.Rings.Add(Points(0, 0, 200, 0, 200, 100, 0, 100, 0, 0));
+            polygon.Rings.Add(Geo.Points(0, 0, 200, 0, 200, 100, 0, 100, 0, 0));
 
             MeasureResultDef result = MeasureManager.Measure(polygon, MeasureMode.Polygon);
 
@@ -62,7 +55,7 @@ namespace Mapomat.Tests.Kernel
         [Fact]
         public void Calculator_DistanceAndOpenOrClosedLength()
         {
-            var square = Points(0, 0, 10, 0, 10, 10, 0, 10);
+            var square = Geo.Points(0, 0, 10, 0, 10, 10, 0, 10);
 
             Assert.Equal(5, MeasureCalculator.CalculateDistance(new MapPoint(0, 0), new MapPoint(3, 4)), 6);
             Assert.Equal(30, MeasureCalculator.CalculateTotalLength(square, false), 6);

@@ -16,13 +16,6 @@ namespace Mapomat.Tests.Kernel
 {
     public class ShapefileTests
     {
-        private static PointCollection Ring(params double[] xy)
-        {
-            var pc = new PointCollection();
-            for (int i = 0; i < xy.Length; i += 2)
-                pc.Add(new MapPoint(xy[i], xy[i + 1]));
-            return pc;
-        }
 
         private static XColumnCollection Columns()
         {
@@ -43,8 +36,8 @@ namespace Mapomat.Tests.Kernel
         private static WebShapeFile PolygonLayer()
         {
             var polygon = new Polygon();
-            polygon.Rings.Add(Ring(0, 0, 0, 10, 10, 10, 10, 0, 0, 0));
-            polygon.Rings.Add(new PolygonHole(Ring(2, 2, 4, 2, 4, 4, 2, 4, 2, 2)));
+            polygon.Rings.Add(Geo.Points(0, 0, 0, 10, 10, 10, 10, 0, 0, 0));
+            polygon.Rings.Add(new PolygonHole(Geo.Points(2, 2, 4, 2, 4, 4, 2, 4, 2, 2)));
             return new WebShapefileFactory().CreateWebSHP("parcely.shp", Columns(), new List<Graphic> { Feature(polygon, "Žluťoučký kůň", 96.5) });
         }
 
