@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Net;
 using System.Text;
 
@@ -21,18 +20,18 @@ namespace Solvelin.Ruian.WebSupport
             Uri uri = new Uri(cParams.RequestUrl);
             if (cParams.PostContent == null)
             {
-                _Client.DownloadStringCompleted += (s, e) => Completed(e, e.Error == null && !e.Cancelled ? e.Result : null);
+                _Client.DownloadStringCompleted += (s, e) => Completed(e.Error == null && !e.Cancelled ? e.Result : null);
                 _Client.DownloadStringAsync(uri);
             }
             else
             {
                 _Client.Headers[HttpRequestHeader.ContentType] = "application/x-www-form-urlencoded";
-                _Client.UploadStringCompleted += (s, e) => Completed(e, e.Error == null && !e.Cancelled ? e.Result : null);
+                _Client.UploadStringCompleted += (s, e) => Completed(e.Error == null && !e.Cancelled ? e.Result : null);
                 _Client.UploadStringAsync(uri, "POST", cParams.PostContent);
             }
         }
 
-        private void Completed(AsyncCompletedEventArgs e, string cResult)
+        private void Completed(string cResult)
         {
             // A failed request hands on an empty page, which the parsers read as no result.
             if (ResultCallback != null)
