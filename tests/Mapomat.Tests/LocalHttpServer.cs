@@ -18,6 +18,8 @@ namespace Mapomat.Tests
         public List<string> Requests { get; } = new List<string>();
         public List<string> Bodies { get; } = new List<string>();
         public string BaseUrl { get; }
+        /// <summary>The one method answered, where set; any other gets 404.</summary>
+        public string OnlyMethod { get; set; }
 
         public LocalHttpServer()
         {
@@ -57,6 +59,8 @@ namespace Mapomat.Tests
                 string reply;
                 if (!_Replies.TryGetValue(key, out reply))
                     _Replies.TryGetValue(ctx.Request.Url.AbsolutePath, out reply);
+                if (OnlyMethod != null && ctx.Request.HttpMethod != OnlyMethod)
+                    reply = null;
                 ctx.Response.StatusCode = reply == null ? 404 : 200;
                 byte[] data = Encoding.UTF8.GetBytes(reply ?? string.Empty);
                 ctx.Response.ContentLength64 = data.Length;

@@ -96,7 +96,7 @@ namespace Solvelin.Ruian.Query
     {
       IEnumerable<XElement> lTds = XmlSupport.FindDescendantsByElementName(cXDoc, "td");
       XElement lEmptyVal = XmlSupport.FindXElementByValue(lTds, "Nebyla nalezena žádná data");
-      return lEmptyVal == null;
+      return lEmptyVal == null && cXDoc.Root != null;
     }
 
     /// <summary>

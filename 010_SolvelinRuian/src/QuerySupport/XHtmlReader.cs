@@ -17,6 +17,8 @@ namespace Solvelin.Ruian.QuerySupport
     /// <remarks></remarks>
         internal XDocument Read(string cXHtmlSource)
         {
+            if (string.IsNullOrEmpty(cXHtmlSource))
+                return new XDocument();
             string lXml = _InvalidElementRegex.Replace(cXHtmlSource, @"/>");
             XDocument lXDoc = null;
             using (MemoryStream lRdStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(lXml)))

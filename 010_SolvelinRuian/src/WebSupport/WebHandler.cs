@@ -5,7 +5,7 @@ using System.Text;
 namespace Solvelin.Ruian.WebSupport
 {
     /// <summary>
-    /// Reads a page asynchronously (GET, or POST when PostContent is set) and hands its text to
+    /// Reads a page asynchronously (GET, or POST when PostContent holds a form) and hands its text to
     /// ResultCallback, on the thread that started the query. The request goes on after Dispose.
     /// </summary>
     public class WebHandler : IDisposable
@@ -18,7 +18,7 @@ namespace Solvelin.Ruian.WebSupport
         {
             _Client.Cookies = cParams.Cookies;
             Uri uri = new Uri(cParams.RequestUrl);
-            if (cParams.PostContent == null)
+            if (string.IsNullOrEmpty(cParams.PostContent))
             {
                 _Client.DownloadStringCompleted += (s, e) => Completed(e.Error == null && !e.Cancelled ? e.Result : null);
                 _Client.DownloadStringAsync(uri);
@@ -33,7 +33,7 @@ namespace Solvelin.Ruian.WebSupport
 
         private void Completed(string cResult)
         {
-            // A failed request hands on an empty page, which the parsers read as no result.
+            // A failed request hands on an empty page: the reader makes it an empty document, which the searches end as not found.
             if (ResultCallback != null)
                 ResultCallback(cResult ?? string.Empty);
         }

@@ -14,6 +14,7 @@ namespace Mapomat.Tests.Ruian
         private static void Search(LocalHttpServer srv, Action<RuianDataManager> search, Action<KatastrData> areas, Action<ParcelaData> parcels)
         {
             QuerySettings.UrlRuian = srv.BaseUrl + "vdp/ruian";
+            srv.OnlyMethod = "GET";
             var done = new ManualResetEventSlim();
             using (var ui = new UiThread())
             {
@@ -63,6 +64,20 @@ namespace Mapomat.Tests.Ruian
                 Assert.Equal(350, parcel.Vymera);
                 Assert.Equal("Vinohrady", parcel.Ku.Nazev);
                 Assert.Equal(-741900, parcel.DefinicniBod.X);
+            }
+        }
+
+        [Fact]
+        public void AreaSearch_FailedRequest_EndsAsNotFound()
+        {
+            using (var srv = new LocalHttpServer())
+            {
+                KatastrData data = null;
+                Search(srv, m => m.FindKatastr("Vinohrady"), d => data = d, null);
+
+                Assert.Single(srv.Requests);
+                Assert.Empty(data.Katastry);
+                Assert.Equal("Katastry nenalezeny.", data.Message);
             }
         }
 
