@@ -161,9 +161,10 @@ namespace ApplicationBase.VM
         {
             // Request do Projectu pojède přes proxu:
             WebRequest request = WebRequest.Create(new Uri(ProxyTestAddress));
-            // Generické credentials z cache (nemá smysl, při zamítnutí se beztak zahodí):
+            // Generické credentials z cache jen tam, kde proxy žádné nemá (login z nastavení či z dialogu zůstává):
             IWebProxy proxy = request.Proxy;
-            proxy.Credentials = CredentialCache.DefaultNetworkCredentials;
+            if (proxy.Credentials == null)
+                proxy.Credentials = CredentialCache.DefaultNetworkCredentials;
 
             try
             {

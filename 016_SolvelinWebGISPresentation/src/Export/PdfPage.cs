@@ -141,7 +141,9 @@ namespace Solvelin.WebGIS.Presentation.Export
             JpegBitmapEncoder pBitmapEncoder = new JpegBitmapEncoder();
             pBitmapEncoder.Frames.Add(BitmapFrame.Create(Target));
 
-            var pImage = ToXImage(Target);
+            // The element's rectangle gets its own area of the rendered layout.
+            Point pPoint = Input.TransformToVisual(Root).Transform(new Point(0, 0));
+            var pImage = ToXImage(new CroppedBitmap(Target, new Int32Rect((int)pPoint.X, (int)pPoint.Y, (int)Input.ActualWidth, (int)Input.ActualHeight)));
             DrawXImage(Input, Root, pImage);
         }
         void RenderObjectAsBitmap(FrameworkElement Input, FrameworkElement Root)
