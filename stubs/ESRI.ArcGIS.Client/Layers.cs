@@ -210,7 +210,7 @@ namespace ESRI.ArcGIS.Client
                 Alias = (string)f["alias"],
                 Length = f["length"] == null ? 0 : (int)f["length"],
                 Type = ParseType((string)f["type"]),
-                Domain = f["domain"] != null && (string)f["domain"]["type"] == "codedValue"
+                Domain = f["domain"] is JObject && (string)f["domain"]["type"] == "codedValue"
                     ? new CodedValueDomain() { CodedValues = f["domain"]["codedValues"].ToDictionary(x => RestClient.ToValue(x["code"]), x => (string)x["name"]) }
                     : null
             }).ToList();

@@ -131,7 +131,7 @@ namespace Solvelin.WebGIS.App.MapLayers
                     {
                         matchLayer = true;
                     }
-                    if (layer.CheckUrl.ToLower().Contains(filterPat))
+                    if (layer.CheckUrl != null && layer.CheckUrl.ToLower().Contains(filterPat))
                     {
                         matchLayer = true;
                     }

@@ -1,4 +1,6 @@
+using System.Windows;
 using System.Windows.Controls;
+using Solvelin.WebGIS.Kernel.MapResources;
 
 namespace Solvelin.WebGIS.App.MapResources
 {
@@ -10,6 +12,12 @@ namespace Solvelin.WebGIS.App.MapResources
         public MapResourceManagerControl()
         {
             InitializeComponent();
+        }
+
+        // The group's choice goes through the manager, which keeps its current group.
+        private void Group_Click(object sender, RoutedEventArgs e)
+        {
+            ((MapResourceManager)DataContext).SelectGroup((MapResourceGroup)((FrameworkElement)sender).DataContext, false);
         }
     }
 }

@@ -1,6 +1,6 @@
 /*
  * The "add map services" panel: the ArcGIS Server catalogue picker of the kernel (servers added
- * by the user or through the kernel's AddGISServer), and files
+ * by the user or through the kernel's AddGISServer), the ArcIMS service list, and files
  * (shapefiles through the shapefile editor, raster images through the map handler).
  */
 using System.Windows.Input;
@@ -16,6 +16,7 @@ namespace Solvelin.WebGIS.App.MapResources
     public class MapResourcePicker : ViewModelBase
     {
         public MapResourcePickerAGS MapResourcePickerAGS { get; private set; }
+        public MapResourcePickerIMS MapResourcePickerIMS { get; private set; }
         public ShpEditorHandler ShpEditorHandler { get; private set; }
         public MapHandler MapHandler { get; private set; }
 
@@ -38,6 +39,7 @@ namespace Solvelin.WebGIS.App.MapResources
         public MapResourcePicker(MapResourceManager cMapResourceManager, MapManager cMapManager, ShpEditorHandler cShpEditorHandler, MapHandler cMapHandler)
         {
             MapResourcePickerAGS = new MapResourcePickerAGS(cMapResourceManager, cMapManager);
+            MapResourcePickerIMS = new MapResourcePickerIMS(cMapResourceManager, cMapManager);
             ShpEditorHandler = cShpEditorHandler;
             MapHandler = cMapHandler;
             DefaultCommand = new GeneralCommand(Default, x => true);

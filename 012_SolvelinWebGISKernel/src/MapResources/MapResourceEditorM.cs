@@ -222,6 +222,10 @@ namespace Solvelin.WebGIS.Kernel.MapResources
             {
                 return ResourceTypes.FindUnit(MapResourceType.AGSTiled);
             }
+            else if (cResource is ImageServiceLayerResource)
+            {
+                return ResourceTypes.FindUnit(MapResourceType.AGSImage);
+            }
             else if (cResource is IMSMapServiceLayerResource)
             {
                 return ResourceTypes.FindUnit(MapResourceType.IMS);

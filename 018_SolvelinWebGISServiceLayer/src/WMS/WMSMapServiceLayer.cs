@@ -16,11 +16,11 @@ namespace Solvelin.WebGIS.ServiceLayer.WMS
         public delegate void WMSServiceLayerInit();
 
         /// <summary>
-        /// A value of -1 means no spatial reference is given; the capabilities then supply it.
+        /// A value of 0 or less means no spatial reference is given; the capabilities then supply it.
         /// </summary>
         public WMSMapServiceLayer(Int32 SpatialReferenceWKID)
         {
-            if (SpatialReferenceWKID != -1)
+            if (SpatialReferenceWKID > 0)
             {
                 this.SpatialReference = new SpatialReference(SpatialReferenceWKID);
             }

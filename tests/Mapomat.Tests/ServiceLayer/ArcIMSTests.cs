@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
@@ -53,6 +54,23 @@ namespace Mapomat.Tests.ServiceLayer
             var back = Assert.IsType<Polyline>(ArcXMLGeometryParser.ParseArcXMLShape(XElement.Parse(xml)));
             Assert.Equal(new[] { 1.5, -3 }, back.Paths[0].Select(p => p.X));
             Assert.Equal(new[] { 2, 4.25 }, back.Paths[0].Select(p => p.Y));
+        }
+
+        [Fact]
+        public void GetImage_WritesTheEnvelopeWithADecimalPointUnderACzechCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("cs-CZ");
+            try
+            {
+                string xml = ArcXMLProvider.ArcXMLGetImage(new[] { "0" }, new Envelope(-750000.5, -1050000.25, -740000, -1040000), 400, 300);
+
+                Assert.Contains("<ENVELOPE minx='-750000.5' miny='-1050000.25' maxx='-740000' maxy='-1040000'/>", xml);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
          var result = new StringBuilder();
          result.Append(@"<GET_IMAGE>");
          result.Append(@"<PROPERTIES>");
-         result.AppendFormat(@"<ENVELOPE minx='{0}' miny='{1}' maxx='{2}' maxy='{3}'/>", Extent.XMin,
+         result.AppendFormat(System.Globalization.CultureInfo.GetCultureInfo("en-US"), @"<ENVELOPE minx='{0}' miny='{1}' maxx='{2}' maxy='{3}'/>", Extent.XMin,
                                                                                                     Extent.YMin,
                                                                                                     Extent.XMax,
                                                                                                     Extent.YMax);

@@ -99,7 +99,7 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
 
             B.Append("<GET_IMAGE>");
             B.Append("<PROPERTIES>");
-            B.AppendFormat("<ENVELOPE minx='{0}' miny='{1}' maxx='{2}' maxy='{3}'/>", 
+            B.AppendFormat(System.Globalization.CultureInfo.GetCultureInfo("en-US"), "<ENVELOPE minx='{0}' miny='{1}' maxx='{2}' maxy='{3}'/>", 
                 Extent.XMin, Extent.YMin, Extent.XMax, Extent.YMax);
             B.AppendFormat("<IMAGESIZE width='{0}' height='{1}'/>", Width, Height);
             // Sets a white background and marks that same white as the transparent colour.
