@@ -31,7 +31,7 @@ namespace Solvelin.WebGIS.Kernel.Query
                     lColumnLength = lColumnDataType == ShpEditor.Export.Data.DataAdapter.DataValueType.Date ? 8 : lColumn.Length;
 
                     IEnumerable<String> lValues = !cUseAliases || lColumn.DomainValues == null
-                        ? cFeatures.Select(x => x.Attributes[x.OriginalAttributeNames.FirstOrDefault(z => z.Value == lColumn.DBName).Key] != null ? x.Attributes[x.OriginalAttributeNames.FirstOrDefault(z => z.Value == lColumn.DBName).Key].ToString() : string.Empty)
+                        ? cFeatures.Select(x => x.Attributes[x.OriginalAttributeNames.FirstOrDefault(z => z.Value == lColumn.Name).Key] != null ? x.Attributes[x.OriginalAttributeNames.FirstOrDefault(z => z.Value == lColumn.Name).Key].ToString() : string.Empty)
                         : lColumn.DomainValues.Select(x => x.Value);
 
                     if (lColumnHasAliases)

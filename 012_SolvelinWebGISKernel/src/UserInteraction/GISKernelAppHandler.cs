@@ -31,7 +31,8 @@ namespace Solvelin.WebGIS.Kernel.UserInteraction
 
         /// <summary>
         /// Uloží výsledky dotazu do shapefilů (jeden na podvrstvu a typ geometrie) do zvolené
-        /// složky a ohlásí zapsané soubory.
+        /// složky a ohlásí zapsané soubory. Dotaz geometrii nevrací: chybějící geometrie prvků se
+        /// nejprve dotáhnou (hromadná zpětná vazba podvrstvy), po jedné podvrstvě.
         /// </summary>
         internal void ExportQueryOutputToShapefile(MapQueryOutput cOutput, bool cUseAliases)
         {
@@ -41,6 +42,31 @@ namespace Solvelin.WebGIS.Kernel.UserInteraction
             if (string.IsNullOrWhiteSpace(folder))
                 return;
 
+            var pending = new Queue<SubLayerQueryOutput>(QueryOutputViewHelper.SubLayers(cOutput)
+                .Where(x => x.Features != null && x.Features.Any(f => f.Geometry == null)));
+            FetchGeometries(pending, () => WriteShapefiles(cOutput, folder, cUseAliases));
+        }
+
+        private static void FetchGeometries(Queue<SubLayerQueryOutput> cPending, Action cCompleted)
+        {
+            if (cPending.Count == 0)
+            {
+                cCompleted();
+                return;
+            }
+            SubLayerQueryOutput output = cPending.Dequeue();
+            EventHandler completed = null;
+            completed = (s, e) =>
+            {
+                output.OnMultipleFeedbackCompleted -= completed;
+                FetchGeometries(cPending, cCompleted);
+            };
+            output.OnMultipleFeedbackCompleted += completed;
+            output.FeedBackMultiple();
+        }
+
+        private void WriteShapefiles(MapQueryOutput cOutput, string folder, bool cUseAliases)
+        {
             var data = new ShapeFileData();
             var manager = new WebShpManager();
             var adapter = new QueryOutputToShpAdapter();
@@ -72,7 +98,7 @@ namespace Solvelin.WebGIS.Kernel.UserInteraction
                 if (cColumns.FindColumn(field.Name) == null)
                     continue;
                 object value;
-                cFeature.Attributes.TryGetValue(field.DBName, out value);
+                cFeature.Attributes.TryGetValue(field.Name, out value);
                 if (cUseAliases && field.DomainValues != null && value != null && field.DomainValues.ContainsKey(value))
                     value = field.DomainValues[value];
                 graphic.Attributes[field.Name] = value == null ? null : value.ToString();

@@ -5,6 +5,7 @@ using ESRI.ArcGIS.Client.Geometry;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.Map.Query;
 using Solvelin.WebGIS.Kernel.Query.AttributeQuery;
+using Solvelin.WebGIS.Kernel.Query.UC;
 using Solvelin.WebGIS.ServiceLayer.IMS.ArcXML;
 using Xunit;
 
@@ -13,17 +14,17 @@ namespace Mapomat.Tests.Kernel
     public class QueryTests
     {
         private const string Reply = "<ARCXML version=\"1.1\"><RESPONSE><FEATURES>" +
-            "<FEATURE><FIELDS><FIELD name=\"PARCELY.NAZEV\" value=\"Praha\" /><FIELD name=\"KOD\" value=\"554782\" /></FIELDS>" +
+            "<FEATURE><FIELDS><FIELD name=\"PARCELY.NAZEV\" value=\"Praha\" /><FIELD name=\"PARCELY.KOD\" value=\"554782\" /></FIELDS>" +
             "<POLYGON><RING><POINT x=\"0\" y=\"0\" /><POINT x=\"10\" y=\"0\" /><POINT x=\"10\" y=\"10\" /><POINT x=\"0\" y=\"0\" /></RING></POLYGON></FEATURE>" +
             "</FEATURES></RESPONSE></ARCXML>";
 
-        private static QueryUnitBase RunImsQuery(LocalHttpServer srv, int queries)
+        private static QueryUnitBase RunImsQuery(LocalHttpServer srv, int queries, SubLayer subLayer = null)
         {
             using (var ui = new UiThread())
             {
                 QueryUnitBase completed = null;
                 var done = new ManualResetEventSlim();
-                var unit = new IMSQueryUnit(new SubLayer(0, "0", "parcely", 0, 0), srv.BaseUrl + "ims", u => { completed = u; done.Set(); });
+                var unit = new IMSQueryUnit(subLayer ?? new SubLayer(0, "0", "parcely", 0, 0), srv.BaseUrl + "ims", u => { completed = u; done.Set(); });
                 for (int i = 0; i < queries; i++)
                     unit.AddQuery(ArcXMLProvider.ArcXMLAttributeFilter(true, "KOD > 0", "0"));
 
@@ -40,7 +41,11 @@ namespace Mapomat.Tests.Kernel
         {
             using (var srv = new LocalHttpServer().Reply("/ims", Reply))
             {
-                var unit = RunImsQuery(srv, 2);
+                // ArcIMS fields keep the full name as DBName; the results are keyed by the short Name.
+                var subLayer = new SubLayer(0, "0", "parcely", 0, 0) { FieldCollection = new SubLayerFieldCollection() };
+                subLayer.FieldCollection.Fields.Add(new SubLayerField("NAZEV", "NAZEV", "PARCELY.NAZEV", ESRI.ArcGIS.Client.Field.FieldType.String, 50));
+                subLayer.FieldCollection.Fields.Add(new SubLayerField("KOD", "KOD", "PARCELY.KOD", ESRI.ArcGIS.Client.Field.FieldType.OID, 10));
+                var unit = RunImsQuery(srv, 2, subLayer);
 
                 Assert.Equal(2, srv.Requests.Count);
                 Assert.Equal(2, unit.Features.Count);
@@ -49,6 +54,12 @@ namespace Mapomat.Tests.Kernel
                 Assert.Equal("554782", feature.Attributes["KOD"]);
                 Assert.Equal(100, ((Polygon)feature.Geometry).Extent.Width * 10);
                 Assert.Null(unit.ErrMessage);
+
+                var output = new SubLayerQueryOutput(subLayer, unit.Features, null);
+                var row = QueryOutputViewHelper.PresentFeatures(output)[0];
+                Assert.Equal(554782, row.ID);
+                Assert.Equal("Praha", QueryOutputViewHelper.FormRows(output, row).Single().Value);
+                Assert.NotNull(new Solvelin.WebGIS.Kernel.Query.QueryOutputToShpAdapter().CreateColumnColection(subLayer, output.PresentedFeatures, false).FindColumn("NAZEV"));
             }
         }
 

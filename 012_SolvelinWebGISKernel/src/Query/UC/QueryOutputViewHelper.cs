@@ -18,7 +18,7 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
     internal static class QueryOutputViewHelper
     {
         /// <summary>
-        /// Vlastnost řádku pro každé výstupní pole, podle jeho DB jména.
+        /// Vlastnost řádku pro každé výstupní pole, podle jeho jména (klíče atributů prvku).
         /// </summary>
         private static Dictionary<string, string> CreateConverter(IEnumerable<SubLayerField> cFields)
         {
@@ -43,8 +43,8 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
                         property = s < 150 ? "S" + (++s) : null;
                         break;
                 }
-                if (property != null && !converter.ContainsKey(field.DBName))
-                    converter.Add(field.DBName, property);
+                if (property != null && !converter.ContainsKey(field.Name))
+                    converter.Add(field.Name, property);
             }
             return converter;
         }
@@ -70,7 +70,7 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
             {
                 var feature = new GridFeature(converter, graphic.Attributes) { OriginalGraphic = graphic };
                 object id;
-                if (oid != null && graphic.Attributes.TryGetValue(oid.DBName, out id) && id != null)
+                if (oid != null && graphic.Attributes.TryGetValue(oid.Name, out id) && id != null)
                 {
                     int value;
                     if (int.TryParse(Convert.ToString(id, System.Globalization.CultureInfo.InvariantCulture), out value))
@@ -92,9 +92,9 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
             if (cOutput == null)
                 return;
             var converter = CreateConverter(Fields(cOutput));
-            foreach (SubLayerField field in Fields(cOutput).Where(x => converter.ContainsKey(x.DBName)))
+            foreach (SubLayerField field in Fields(cOutput).Where(x => converter.ContainsKey(x.Name)))
             {
-                string property = converter[field.DBName];
+                string property = converter[field.Name];
                 cGrid.Columns.Add(new DataGridTextColumn()
                 {
                     Header = cOutput.UseAliasesAndDomain && !string.IsNullOrEmpty(field.Alias) ? field.Alias : field.Name,
@@ -114,7 +114,7 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
             foreach (SubLayerField field in Fields(cOutput))
             {
                 object value;
-                if (cFeature.OriginalGraphic != null && cFeature.OriginalGraphic.Attributes.TryGetValue(field.DBName, out value))
+                if (cFeature.OriginalGraphic != null && cFeature.OriginalGraphic.Attributes.TryGetValue(field.Name, out value))
                 {
                     if (cOutput.UseAliasesAndDomain && field.DomainValues != null && value != null && field.DomainValues.ContainsKey(value))
                         value = field.DomainValues[value];

@@ -105,7 +105,7 @@ namespace Solvelin.WebGIS.Kernel.Map.Query.Feedback
                 return; ;
             }
             var lGraphic = _Items.Dequeue();
-            var lOIDValue = (int)lGraphic.Attributes[_SubLayer.OIDField.DBName];
+            var lOIDValue = Convert.ToInt32(lGraphic.Attributes[_SubLayer.OIDField.Name]);
 
             QueryOutputFeedbackArgs lFeedbackArgs = new QueryOutputFeedbackArgs()
             {
