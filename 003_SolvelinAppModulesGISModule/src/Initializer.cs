@@ -215,6 +215,8 @@ namespace Solvelin.AppModules.GISModule
         StaticMembers.PanelManager.AddPanel(this.GISKernel.ShpEditorUC, "DFPxShpEditor", "Editor SHP", true, true);
         StaticMembers.PanelManager.AddPanel(this.GISKernel.SpatialCatalogUC, "DFPxSpatialCatalog", "Vyhledávání", true, true);
         StaticMembers.PanelManager.AddPanel(this.GISKernel.GeometryWatcherUC, "DFPxGeometryWatcher","Měření zákresů",true,true);
+        StaticMembers.PanelManager.AddPanel(this.GISKernel.MeasureSettingsUC, "DFPxMeasureSettings", "Jednotky měření", true, true);
+        StaticMembers.PanelManager.AddPanel(this.GISKernel.EditToolbarSettingsUC, "DFPxEditToolbarSettings", "Nastavení úloh s geometrií", true, true);
 
         StaticMembers.PanelManager.AddPanel(this.GISKernel.ColorPickerUC, "DFPxColorPicker", "Barvy", true, true);
         StaticMembers.PanelManager.AddPanel(this.GISKernel.GeoRefEditorUC, "DFPxGeoRefEditor", "Georeferencování", true, true);

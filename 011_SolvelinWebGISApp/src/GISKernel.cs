@@ -798,6 +798,13 @@ namespace Solvelin.WebGIS.App
             RegisterEditor(ShpEditorHandler.ShpEditor);
             ShpEditorProxy = ShpEditorHandler.ShpEditor;
             StaticMembers.ShpEditor = ShpEditorHandler.ShpEditor;
+
+            // The points of the errors a topology check finds appear as a shapefile layer.
+            MapDrawManager.GeometryTaskManager.NotifyTopologyErrorsFound += (s, e) =>
+            {
+                if (e.Geometries.Count > 0)
+                    ShpEditorHandler.ShpEditor.CreateSHP(e.Map, e.Geometries, e.CopyItems, "Chyby topologie");
+            };
         }
 
         /// <summary>

@@ -95,6 +95,10 @@ namespace Mapomat.Tests.Kernel
             Assert.IsType<MapPoint>(shapes[0]);
             Assert.Equal(2, ((Polyline)shapes[1]).Paths[0].Count);
             Assert.Contains("CIRCLE (1 2)", picker.Message);
+
+            var wgs = new GpWgs84LonLatSTG().GetGeometries("POINT (14.4378 50.0755);\r\nPOINT (16.6 49.2);");
+            Assert.Equal(2, wgs.Length);
+            Assert.InRange(((MapPoint)wgs[0]).X, -741868, -741768);
         }
 
         [Fact]

@@ -67,9 +67,9 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
             try
             {
                 Geometry TransGeom;                //transformovana sablona
-                // Only zero-length pieces are dropped. The newline that GetText writes after each
-                // ';' therefore stays at the start of the next piece, and a trailing newline
-                // becomes a piece of its own that still reaches the parser.
+                // Only zero-length pieces are dropped. Each piece is trimmed before parsing, as the
+                // newline that GetText writes after each ';' stays at the start of the next piece;
+                // a trailing newline becomes a piece of its own that still reaches the parser.
                 string[] Lines = Source.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);  //rozdelit radky, prazdne radky ignoruji
                 StringBuilder SkippedRecords = new StringBuilder();       //pridam presksakovane zaznamy
                 //projdou se jednotlive radky a je provedena konverze
@@ -77,7 +77,7 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
                 {
                     try
                     {
-                        TransGeom = GService.STGeometry.STGeometryParser.CreateGeometry(Line);
+                        TransGeom = GService.STGeometry.STGeometryParser.CreateGeometry(Line.Trim());
                         // A null from the parser drops the record silently: it is neither returned
                         // nor listed as skipped.
                         if (TransGeom != null)

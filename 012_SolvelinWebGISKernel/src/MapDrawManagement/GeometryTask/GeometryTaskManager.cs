@@ -409,6 +409,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
             {
                 BufferUnit U = new BufferUnit(CurrentMap, BufferDistance);
                 U.RemoveSourceGraphics = RemoveBufferSources;
+                U.UnionResults = UnionResults;
                 U.ResultsAsPolyline = ResultsAsPolyline;
                 ExecuteUnit(U);
             }
