@@ -18,6 +18,8 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
         public TocLayerControl()
         {
             InitializeComponent();
+            // Only a service layer has the source, metadata and refresh commands.
+            DataContextChanged += (s, e) => ServiceCommands.Visibility = DataContext is ServiceLayerProxy ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private GridLength cLayerSettingsBoxHeightVisible = new GridLength(25);
