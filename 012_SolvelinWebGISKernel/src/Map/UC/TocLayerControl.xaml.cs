@@ -18,8 +18,14 @@ namespace Solvelin.WebGIS.Kernel.Map.UC
         public TocLayerControl()
         {
             InitializeComponent();
-            // Only a service layer has the source, metadata and refresh commands.
-            DataContextChanged += (s, e) => ServiceCommands.Visibility = DataContext is ServiceLayerProxy ? Visibility.Visible : Visibility.Collapsed;
+            // The row offers the commands of its kind of layer: a service layer its source, metadata
+            // and refresh; a shapefile its colour, attributes, editing and saving, and its own zoom.
+            DataContextChanged += (s, e) =>
+            {
+                ServiceCommands.Visibility = DataContext is ServiceLayerProxy ? Visibility.Visible : Visibility.Collapsed;
+                ShapefileCommands.Visibility = DataContext is ShapefileLayerProxy ? Visibility.Visible : Visibility.Collapsed;
+                LayerZoom.Visibility = DataContext is ShapefileLayerProxy ? Visibility.Collapsed : Visibility.Visible;
+            };
         }
 
         private GridLength cLayerSettingsBoxHeightVisible = new GridLength(25);
