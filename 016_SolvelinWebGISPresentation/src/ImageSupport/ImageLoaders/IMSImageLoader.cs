@@ -18,7 +18,7 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
       {
          this.OnUrlCreated = OnUrlCreated; 
          var Url = UriProxyHandler.PrefixProxy(BaseSettings.MapServiceUrl);
-         string ArcXMLRequest = ArcXMLGetImage(BaseSettings.VisibleLayers, VarSettings.Extent, VarSettings.Width, VarSettings.Height);
+         string ArcXMLRequest = Solvelin.WebGIS.ServiceLayer.IMS.ArcXML.ArcXMLProvider.ArcXMLGetImage(BaseSettings.VisibleLayers, VarSettings.Extent, VarSettings.Width, VarSettings.Height);
 
          using (var client = new WebClient())
          {
