@@ -27,6 +27,7 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
             //aux fncs
             QueryFolders(this.Catalog.Folders);
             QueryServices(this.Catalog.Services);
+            if (this.Catalog.Folders.Count == 0 && this.Catalog.Services.Count == 0) { TryNotifyQueryCompleted(); }
         }
 
         private void QueryFolders(IList<FolderInfo> Folders) {

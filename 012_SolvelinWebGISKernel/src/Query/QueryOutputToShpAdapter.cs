@@ -79,8 +79,9 @@ namespace Solvelin.WebGIS.Kernel.Query
 
         private void CheckPrecision(IEnumerable<String> cValues, out int cLength, out int cPrecision)
         {
-            IEnumerable<String> lValues = cValues.Select(x => x.Replace(",", ".")).Where(x => x.Contains("."));
-            int lLength = (lValues.Count() == 0 ? 0 : (lValues.Select(x => x.Substring(0, x.IndexOf("."))).Select(x => x.Length).Max()));
+            IEnumerable<String> lAllValues = cValues.Select(x => x.Replace(",", "."));
+            IEnumerable<String> lValues = lAllValues.Where(x => x.Contains("."));
+            int lLength = (lAllValues.Count() == 0 ? 0 : (lAllValues.Select(x => x.Contains(".") ? x.Substring(0, x.IndexOf(".")) : x).Select(x => x.Length).Max()));
             int lPrecision = (lValues.Count() == 0 ? 0 : (lValues.Select(x => x.Substring(x.IndexOf("."))).Select(x => x.Length - 1).Max()));
             cPrecision = lPrecision < 0 ? 0 : lPrecision;
             cLength = lLength + cPrecision + 1;

@@ -79,6 +79,20 @@ namespace Mapomat.Tests.Foundation
         }
 
         [Theory]
+        [InlineData("{\"currentVersion\":10.1,\"folders\":[],\"services\":[]}")]
+        [InlineData("{\"error\":{\"code\":499,\"message\":\"Token Required\"}}")]
+        public void Paralel_ServerWithoutServicesCompletesWithAnEmptyList(string root)
+        {
+            using (var srv = new LocalHttpServer().Reply("/arcgis/rest/services/?f=json", root))
+            {
+                var res = Walk(new CatalogHandlerParalel(srv.BaseUrl + "arcgis"));
+
+                Assert.Empty(res.Catalog.Folders);
+                Assert.Empty(res.Catalog.Services);
+            }
+        }
+
+        [Theory]
         [InlineData("gis.example.cz", "http://gis.example.cz/arcgis/rest/services/")]
         [InlineData("https://gis.example.cz/arcgis/rest", "https://gis.example.cz/arcgis/rest/services/")]
         [InlineData("http://gis.example.cz/arcgis/rest/services", "http://gis.example.cz/arcgis/rest/services/")]

@@ -1,11 +1,16 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
+using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
 using Solvelin.WebGIS.Kernel.Map.LayerProxy;
 using Solvelin.WebGIS.Kernel.Map.Query;
 using Solvelin.WebGIS.Kernel.Query.AttributeQuery;
 using Solvelin.WebGIS.Kernel.Query.UC;
+using Solvelin.WebGIS.Kernel.ShpEditor.Export;
+using Solvelin.WebGIS.Kernel.ShpEditor.Export.Data;
+using Solvelin.WebGIS.Kernel.ShpEditor.Import;
 using Solvelin.WebGIS.ServiceLayer.IMS.ArcXML;
 using Xunit;
 
@@ -61,6 +66,24 @@ namespace Mapomat.Tests.Kernel
                 Assert.Equal("Praha", QueryOutputViewHelper.FormRows(output, row).Single().Value);
                 Assert.NotNull(new Solvelin.WebGIS.Kernel.Query.QueryOutputToShpAdapter().CreateColumnColection(subLayer, output.PresentedFeatures, false).FindColumn("NAZEV"));
             }
+        }
+
+        [Fact]
+        public void ExportColumns_HoldWholeNumbersBesideDecimalOnes()
+        {
+            var subLayer = new SubLayer(0, "0", "parcely", 0, 0) { FieldCollection = new SubLayerFieldCollection() };
+            subLayer.FieldCollection.Fields.Add(new SubLayerField("VYMERA", "VYMERA", "VYMERA", ESRI.ArcGIS.Client.Field.FieldType.Double, 0));
+            var graphics = new[] { 12345d, 1.5, 870d }.Select(v => new Graphic() { Geometry = new MapPoint(v, 1), Attributes = { { "VYMERA", v } } }).ToList();
+            var output = new SubLayerQueryOutput(subLayer, graphics, null);
+            var columns = new Solvelin.WebGIS.Kernel.Query.QueryOutputToShpAdapter().CreateColumnColection(subLayer, QueryOutputViewHelper.PresentFeatures(output), false);
+
+            var data = new ShapeFileData();
+            string err;
+            new WebShpManager().WriteSHP(new WebShapefileFactory().CreateWebSHP("vymery.shp", columns, graphics), data, out err);
+            Assert.Equal(string.Empty, err);
+            var shp = new ShapeFile();
+            shp.Read("vymery", new MemoryStream(data["vymery.shp"]), new MemoryStream(data["vymery.dbf"]));
+            Assert.Equal(new[] { 12345, 1.5, 870 }, shp.Features.Select(f => Convert.ToDouble(f.Attributes["VYMERA"])));
         }
 
         [Fact]
