@@ -37,7 +37,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
         public MapResourcePickerIMS(MapResourceManager cMapResourceManager, MapManager cMapManager)
             : base(cMapResourceManager, cMapManager)
         {
-            SetTargetUrl(new Solvelin.WPFTools.Common.UriDef("http://mapserver.example", "mapserver", string.Empty ));
+            SetTargetUrl(new Solvelin.WPFTools.Common.UriDef(Application.Current.Resources["ArcIMSUrl"] as string, "mapserver", string.Empty ));
         }
         #endregion "Constructors"
         //------------------------------------------------------------
