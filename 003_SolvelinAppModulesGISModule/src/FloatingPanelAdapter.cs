@@ -115,6 +115,10 @@ namespace Solvelin.AppModules.GISModule
       else
       {
         _panel.PanelIsClosed = false;
+        if (Focus)
+        {
+          _panel.PanelFocus();
+        }
       }
     }
 
