@@ -132,6 +132,8 @@ namespace Solvelin.Toolbar
         #endregion
 
         #region Functions
+        private Image _ImgContent;
+
         private void UpdateImage()
         {
             if (ImgSource != null)
@@ -142,6 +144,12 @@ namespace Solvelin.Toolbar
                 MyImage.StretchDirection = StretchDirection.Both;
 
                 Content = MyImage;
+                _ImgContent = MyImage;
+            }
+            else if (_ImgContent != null && Content == _ImgContent)
+            {
+                Content = null;
+                _ImgContent = null;
             }
         } 
         #endregion
