@@ -20,6 +20,7 @@ namespace Solvelin.Toolbar
             get { return (bool)GetValue(IsSelectedProperty); }
             set
             {
+                IsSelectedOldValue = IsSelected;
                 SetValue(IsSelectedProperty, value);
                 NotifySelectionChanged();
             }
