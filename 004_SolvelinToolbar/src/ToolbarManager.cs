@@ -151,6 +151,7 @@ namespace Solvelin.Toolbar
                 if (!KeepCurrentTool)
                 {
                     TBManager.ClearCurrentTool();
+                    TBManager.ResetPreviousTool();
                 }
                 TBManager.OnCleared -= new ToolbarManagerEventHandler(ToolbarManager_OnCleared);
                 TBManager.OnToolbarDisabled -= new ToolbarManagerEventHandler(ToolbarManager_OnToolbarDisabled);
@@ -159,7 +160,7 @@ namespace Solvelin.Toolbar
                 TBManager.OnToolbarItemStatusChanged -= new ToolbarManagerEventHandler<ToolbarManagerToolbarItemStatusEventArgs>(ToolbarManager_OnToolbarItemStatusChanged);
                 TBManager.OnToolbarItemClick -= new ToolbarManagerEventHandler<ToolbarManagerToolbarItemEventArgs>(ToolbarManager_OnToolbarItemClick);
                 ToolbarManagerCollection.Remove(TBManager);
-                if ((KeepCurrentTool) && (TBManager.CurrentTool == CurrentTool))
+                if (TBManager.CurrentTool == CurrentTool)
                 {
                     CurrentTool = null;
                 }
