@@ -158,7 +158,15 @@ namespace Solvelin.MapoMat.Config.Editor
                 if (Model.UseProxy)
                 {
                     // The true argument bypasses the proxy for local addresses.
-                    lClient.Proxy = new System.Net.WebProxy(Model.Url, true);
+                    try
+                    {
+                        lClient.Proxy = new System.Net.WebProxy(Model.Url, true);
+                    }
+                    catch (Exception lEx)
+                    {
+                        WPFTools.MsgBox.ShowOK(lEx.Message, _Caption);
+                        return false;
+                    }
                 }
                 else
                 {
