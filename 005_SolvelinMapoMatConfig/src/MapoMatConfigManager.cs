@@ -103,7 +103,14 @@ namespace Solvelin.MapoMat.Config
             String lJson = JsonConvert.SerializeObject(MapoMatConfig.Model, Formatting.Indented);
             
             //  Odeslání na disk
-            File.WriteAllText(Path.Combine(MapoMatConfig.ConfigFolder, MapoMatConfig.AppConfigFile), lJson);
+            try
+            {
+                File.WriteAllText(Path.Combine(MapoMatConfig.ConfigFolder, MapoMatConfig.AppConfigFile), lJson);
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+            {
+                return false;
+            }
 
             #region Zpracování WSC
             // Credentials are written only while the editor exists, which is the OK path. The

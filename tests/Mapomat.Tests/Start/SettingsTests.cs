@@ -50,6 +50,16 @@ namespace Mapomat.Tests.Start
         }
 
         [Fact]
+        public void Save_IntoAMissingFolder_ReturnsFalse()
+        {
+            var manager = new MapoMatConfigManager();
+            manager.Load();
+            MapoMatConfig.ConfigFolder = Path.Combine(_Folder, "chybi");
+
+            Assert.False(manager.Save());
+        }
+
+        [Fact]
         public void Load_ConvertsTheOldFlatFormat()
         {
             File.WriteAllText(SettingsFile, "{ \"ExtendedMode\": true }");
