@@ -20,6 +20,8 @@ namespace Solvelin.ArcGISRestExplorer.Net {
 
         private WebClient _WC;
 
+        private List<WebClient> _WCs = new List<WebClient>();
+
         #endregion
 
         private Action<DownloadStringCompletedEventArgs> _Callback;
@@ -58,6 +60,7 @@ namespace Solvelin.ArcGISRestExplorer.Net {
 
             foreach (var u in this._Uris) {
                 this._WC = new WebClient();
+                this._WCs.Add(this._WC);
                 this._WC.Encoding = Encoding.UTF8;
                 this._WC.DownloadStringCompleted += pWC_QueryFoldersCompleted;
                 this._WC.DownloadStringAsync(u);
@@ -65,12 +68,13 @@ namespace Solvelin.ArcGISRestExplorer.Net {
         }
 
         private void pWC_QueryFoldersCompleted(object sender, DownloadStringCompletedEventArgs e) {
-            this._Timer.Dispose();
+            ((WebClient)sender).DownloadStringCompleted -= pWC_QueryFoldersCompleted;
 
             //execute callback action
             this._Ouputs.Add(e);
             this._Counter++;
             if (this._Counter == this._Uris.Count()) {
+                this._Timer.Dispose();
                 this.IsBusy = false;
 
                 if (this._Callback != null) { this._Callback(this._Ouputs.FirstOrDefault()); }
@@ -80,7 +84,7 @@ namespace Solvelin.ArcGISRestExplorer.Net {
 
         private void TimerCallback(Object state) {
             this._Timer.Dispose();
-            if (this._WC != null) { this._WC.CancelAsync(); }
+            foreach (var wc in this._WCs) { wc.CancelAsync(); }
         }
 
         public void Dispose() {
@@ -92,7 +96,7 @@ namespace Solvelin.ArcGISRestExplorer.Net {
             if (this.disposed) { return; }
 
             if (disposing) {
-                if (this._WC != null) { this._WC.Dispose(); }
+                foreach (var wc in this._WCs) { wc.Dispose(); }
             }
 
             this.disposed = true;
@@ -150,7 +154,7 @@ namespace Solvelin.ArcGISRestExplorer.Net {
 
         private void RequestStreamCallback(IAsyncResult ar) {
             var HWR = ar.AsyncState as HttpWebRequest;
-            HWR.ContentType = "application/atom+xml";
+            HWR.ContentType = "application/x-www-form-urlencoded";
             var stream = HWR.EndGetRequestStream(ar);
             var streamWriter = new StreamWriter(stream);
             streamWriter.Write("f=json");
@@ -179,7 +183,9 @@ namespace Solvelin.ArcGISRestExplorer.Net {
                 if (hws.StatusCode == HttpStatusCode.OK) {
                     StreamReader reader = new StreamReader(hws.GetResponseStream());
                     reader.ReadToEnd();
+                    reader.Close();
                 }
+                hws.Close();
             }
         }
 
