@@ -17,7 +17,14 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
             }
 
             //parsing JSON query
-            JObject jo = JObject.Parse(e.Result);
+            JObject jo;
+            try {
+                jo = JObject.Parse(e.Result);
+            } catch (Newtonsoft.Json.JsonReaderException) {
+                this.Catalog.Message = "Chyba při načítání katalogu.";
+                TryNotifyQueryCompleted();
+                return;
+            }
             this.Catalog.CurrentVersion = ParseVersion(jo);
 
             //get folders and services

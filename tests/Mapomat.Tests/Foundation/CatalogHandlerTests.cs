@@ -81,6 +81,7 @@ namespace Mapomat.Tests.Foundation
         [Theory]
         [InlineData("{\"currentVersion\":10.1,\"folders\":[],\"services\":[]}")]
         [InlineData("{\"error\":{\"code\":499,\"message\":\"Token Required\"}}")]
+        [InlineData("<html><body>Chyba serveru</body></html>")]
         public void Paralel_ServerWithoutServicesCompletesWithAnEmptyList(string root)
         {
             using (var srv = new LocalHttpServer().Reply("/arcgis/rest/services/?f=json", root))
