@@ -36,6 +36,8 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
 
         private void QueryFolders(IList<FolderInfo> Folders) {
             if (Folders==null || Folders.Count == 0) {
+                TryNotifyQueryCompleted();
+                QueryServices();
                 return;
             }
             _FolderInfoShells.AddRange(Folders);

@@ -94,6 +94,19 @@ namespace Mapomat.Tests.Foundation
         }
 
         [Theory]
+        [InlineData("{\"folders\":[],\"services\":[{\"name\":\"Zakladni\",\"type\":\"MapServer\"}]}", 1)]
+        [InlineData("{\"folders\":[],\"services\":[]}", 0)]
+        public void Serial_RootWithoutFoldersCompletesWithItsServices(string root, int services)
+        {
+            using (var srv = ServeCatalog().Reply("/arcgis/rest/services/?f=json", root))
+            {
+                var res = Walk(new CatalogHandlerSerial(srv.BaseUrl + "arcgis"));
+
+                Assert.Equal(services, res.Catalog.Services.Count(s => s.QueryCompleted));
+            }
+        }
+
+        [Theory]
         [InlineData("gis.example.cz", "http://gis.example.cz/arcgis/rest/services/")]
         [InlineData("https://gis.example.cz/arcgis/rest", "https://gis.example.cz/arcgis/rest/services/")]
         [InlineData("http://gis.example.cz/arcgis/rest/services", "http://gis.example.cz/arcgis/rest/services/")]
