@@ -383,7 +383,9 @@ namespace Solvelin.FloatPanel
             set
             {
                 this._PanelCaptionBarColorGradientOrientation = value;
+                this.UpdateCaptionBarBrush();
                 this.UpdateCaptionBarInactiveBrush();
+                this.UpdateCaptionBarRolledBrush();
             }
         }
 
