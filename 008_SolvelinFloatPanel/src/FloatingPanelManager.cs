@@ -195,7 +195,7 @@ namespace Solvelin.FloatPanel
 
         private void SetPanelDockTransformation()
         {
-            if (_PanelDockOrientation < 0 && _PanelDockOrientation > 360)
+            if (_PanelDockOrientation < 0 || _PanelDockOrientation > 360)
             {
                 return;
             }
