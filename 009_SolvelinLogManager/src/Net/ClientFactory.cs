@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Windows;
@@ -6,6 +7,8 @@ namespace Solvelin.LogManager.Net
 {
     public static class ClientFactory
     {
+        private static readonly Dictionary<string, ChannelFactory<IWebLogManager>> Factories = new Dictionary<string, ChannelFactory<IWebLogManager>>();
+
         public static IWebLogManager CreateClient()
         {
             string Url = (string)Application.Current.Resources["LogUrl"];
@@ -19,8 +22,16 @@ namespace Solvelin.LogManager.Net
                 return null;
             }
 
-            var factory = new ChannelFactory<IWebLogManager>(CreateBinding(), new EndpointAddress(cUrl));
-            return factory.CreateChannel();
+            lock (Factories)
+            {
+                ChannelFactory<IWebLogManager> factory;
+                if (!Factories.TryGetValue(cUrl, out factory) || factory.State == CommunicationState.Faulted || factory.State == CommunicationState.Closed)
+                {
+                    factory = new ChannelFactory<IWebLogManager>(CreateBinding(), new EndpointAddress(cUrl));
+                    Factories[cUrl] = factory;
+                }
+                return factory.CreateChannel();
+            }
         }
 
         private static CustomBinding CreateBinding()
