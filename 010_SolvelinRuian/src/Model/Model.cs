@@ -134,6 +134,7 @@ namespace Solvelin.Ruian.Model
             return "Nerozlišeno";
         }
       }
+      private set { }
     }
 
     [System.Runtime.Serialization.DataMember()]
@@ -146,6 +147,7 @@ namespace Solvelin.Ruian.Model
       {
         return "KN";
       }
+      private set { }
     }
 
     [System.Runtime.Serialization.DataMember()]
