@@ -157,7 +157,11 @@ namespace Solvelin.Ruian.Query
                 var _xdata = cHeader.ElementsAfterSelf().FirstOrDefault();
                 if (_xdata != null)
                 {
-                    cParcela.Vymera= Convert.ToDouble(_xdata.Value);
+                    var _match = _NumRegex.Match(Regex.Replace(_xdata.Value, "(?<=\\d)\\s+(?=\\d)", ""));
+                    if (_match.Success)
+                    {
+                        cParcela.Vymera = Convert.ToDouble(_match.Value);
+                    }
                 }
             }
         }
