@@ -94,12 +94,13 @@ namespace Solvelin.Ruian.VM {
 
       MatchCollection LxMatches = _NumRegex.Matches(ParcelaDef);
 
-      if (LxMatches.Count > 0) {
-        KmCis = Convert.ToInt32(LxMatches[0].Value);
+      int LxNum;
+      if (LxMatches.Count > 0 && int.TryParse(LxMatches[0].Value, out LxNum)) {
+        KmCis = LxNum;
       }
 
-      if (LxMatches.Count > 1) {
-        PodCis = Convert.ToInt32(LxMatches[1].Value);
+      if (LxMatches.Count > 1 && int.TryParse(LxMatches[1].Value, out LxNum)) {
+        PodCis = LxNum;
       }
 
     }
