@@ -473,10 +473,12 @@ namespace Solvelin.Ruian.VM
     #region IEnumerable Members
 
     /// <summary>
-    /// Yields only the current page's areas and needs a loaded result in LxKatastr.
+    /// Yields only the current page's areas, or nothing while no result is loaded in LxKatastr.
     /// </summary>
     System.Collections.IEnumerator IEnumerable.GetEnumerator()
     {
+      if (this.LxKatastr == null)
+        return Enumerable.Empty<Katastr>().GetEnumerator();
       return this.LxKatastr.Katastry.GetEnumerator();
     }
 
