@@ -43,6 +43,7 @@ namespace Mapomat.Tests.Kernel
             var dm = new CfDegMin();
             Assert.Equal("14°26.2680'", dm.ValueToString(14.4378));
             Assert.Equal(14.4378, dm.ValueToDouble("14°26.2680"), 6);
+            Assert.Equal(14.4378, dm.ValueToDouble(dm.ValueToString(14.4378)), 6);
             Assert.True(double.IsNaN(dms.ValueToDouble("abc")));
         }
 

@@ -10,7 +10,7 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.CoordFormaters
     {
         //#### constants ##########################################
 
-        private Regex _RegexCheck = new Regex(@"^[ ]*[0-9]+[ ]*°[ ]*[0-9]+[,.]?[0-9]*[ ]*$");
+        private Regex _RegexCheck = new Regex(@"^[ ]*[0-9]+[ ]*°[ ]*[0-9]+[,.]?[0-9]*[ ]*'?[ ]*$");
         private Regex _RegexSplit = new Regex(@"[°']");
 
         //#### propeties ##########################################

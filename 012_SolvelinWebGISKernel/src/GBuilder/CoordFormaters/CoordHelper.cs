@@ -125,7 +125,7 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.CoordFormaters
         public static double TryParseDegMin(string Value, Regex Regex)
         {
             double val = double.NaN;
-            var strSplit = Regex.Split(Value);
+            var strSplit = Regex.Split(Value).Where(s => !string.IsNullOrWhiteSpace(s)).ToArray();
 
             if (strSplit.Length == 2)
             {
