@@ -201,6 +201,11 @@ namespace Solvelin.WebGIS.Kernel.GBuilder
         {
             // Cleared first so that, when no map is active, the Draw of the previous map is no
             // longer used; the null check on _MapDraw after this always passes.
+            if (_MapDraw != null)
+            {
+                _MapDraw.IsEnabled = false;
+                _MapDraw.DrawComplete -= MapDraw_DrawComplete;
+            }
             _MapDraw = null;
             if (CurrentMap != null && _MapDraw == null)
             {
