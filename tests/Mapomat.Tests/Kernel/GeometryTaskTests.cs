@@ -113,6 +113,7 @@ namespace Mapomat.Tests.Kernel
             bool valid = GeometryValidator.CheckTopology(bowtie, out errors, out message);
 
             Assert.False(valid);
+            Assert.False(string.IsNullOrEmpty(message));
             Assert.Contains(errors, p => System.Math.Abs(p.X - 5) < 1e-6 && System.Math.Abs(p.Y - 5) < 1e-6);
             Assert.True(GeometryValidator.CheckTopology(Square(0, 0, 10).Geometry, out errors, out message));
         }

@@ -22,6 +22,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
           if (CheckTopologyW(singleRingPolygon, out errors, out message) == false)
           {
             result = false;
+            Message = message;
             foreach (MapPoint e in errors)
             {
               Errors.Add(e);
