@@ -88,6 +88,11 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
           {
             outputLine.SecondLineIntersections.Add(EndPoint1);
           }
+
+          if (!outputLine.PointsOnFirstLine && !outputLine.PointsOnSecondLine)
+          {
+            outputLine.IntersectionType = LinesIntersectionHelper.IntersectionType.None;
+          }
         }
         else
         {
@@ -176,7 +181,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
       double v5 = Math.Abs(vrd54_y - vrd2_y);
       double v6 = Math.Abs(vrd54_y - vrd52_y);
 
-      Intersection = ((v1 + v2 == v3) && (v4 + v5 == v6));
+      double tolerance = Math.Pow(10, -asd);
+      Intersection = ((Math.Abs(v1 + v2 - v3) <= tolerance) && (Math.Abs(v4 + v5 - v6) <= tolerance));
       IsBegin = (StartPointX == X && StartPointY == Y);
       IsEnd = (EndPointX == X && EndPointY == Y);
     }
