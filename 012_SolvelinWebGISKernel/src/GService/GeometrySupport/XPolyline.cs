@@ -44,6 +44,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
         {
             LinesIntersectionOutput tmpLinesIntersectionOutput = null;
             bool DeepCheckContinue = true;
+            bool IntersectionFound = false;
             LinesIntersectionHelper LIH = new LinesIntersectionHelper();                        
             Envelope ExtentAPart = Geometry.Extent;              
             Envelope ExtentBPart = XPolyline.Geometry.Extent;                        
@@ -90,6 +91,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
                                                                 {
                                                                     //i assign the intersection points to the polyline part object                                                                                                                                                 
                                                                     AssingIntersections(tmpLinesIntersectionOutput, APolPartElement, BPolPartElement);
+                                                                    IntersectionFound = true;
                                                                 }
                                                                 else
                                                                 {
@@ -108,7 +110,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
                     }
                 }                
             }
-            return (tmpLinesIntersectionOutput != null && tmpLinesIntersectionOutput.IntersectionExists);
+            return IntersectionFound || (tmpLinesIntersectionOutput != null && tmpLinesIntersectionOutput.IntersectionExists);
         }
         public void SplitAtPoint(Envelope DefArea)
         {
@@ -138,12 +140,13 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
         public void SelfIntersection()
         {
             List<XPolylinePartElement> tmpAllElements = new List<XPolylinePartElement>();
+            List<int> tmpElementParts = new List<int>();
             CreateParts();
 
             foreach (XPolylinePart PPart in Parts)
             {
                 PPart.CreateElements();                
-                foreach (XPolylinePartElement PPartElm in PPart.Elements) { tmpAllElements.Add(PPartElm); }                 
+                foreach (XPolylinePartElement PPartElm in PPart.Elements) { tmpAllElements.Add(PPartElm); tmpElementParts.Add(Parts.IndexOf(PPart)); }                 
             }
 
             LinesIntersectionHelper tmpLIH = new LinesIntersectionHelper();
@@ -156,7 +159,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
                     XPolylinePartElement LastElement = tmpAllElements[PartIndex];
                     XPolylinePartElement CurrentElement = tmpAllElements[PartIndex + 1];                        
                     tmpLinesIntersectionOutput = tmpLIH.ElementIntersection(LastElement.StartPoint, LastElement.EndPoint, CurrentElement.StartPoint, CurrentElement.EndPoint);
-                    if (tmpLinesIntersectionOutput.IntersectionType == LinesIntersectionHelper.IntersectionType.Coincident && tmpLinesIntersectionOutput.IntersectionExists)
+                    if ((tmpLinesIntersectionOutput.IntersectionType == LinesIntersectionHelper.IntersectionType.Coincident || tmpElementParts[PartIndex] != tmpElementParts[PartIndex + 1]) && tmpLinesIntersectionOutput.IntersectionExists)
                     {
                         AssingIntersections(tmpLinesIntersectionOutput, LastElement, CurrentElement);                                                        
                     }
