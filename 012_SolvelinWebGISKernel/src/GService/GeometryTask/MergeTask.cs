@@ -33,6 +33,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         /// <returns>Task result</returns>
         public TaskResult Merge(List<Graphic> Graphics, MapDrawMode[] DrawMode)
         {
+            _InGraphics.Clear();
+            _OutGeometries.Clear();
             CreateData(Graphics, DrawMode);
 
             TaskResult Result = new TaskResult();
