@@ -19,6 +19,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         /// <param name="Cutter">Cutter</param>
         public void Cut(List<Graphic> Graphics, Polyline Cutter)
         {
+            this.GService.CutCompleted -= Service_Completed;
+            this.GService.Failed -= this.Service_Failed;
             this.GService.CutCompleted += Service_Completed;
             this.GService.Failed += this.Service_Failed;
 
@@ -69,6 +71,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         /// <param name="Cutter">Geometry intersecting with (usualy polygon)</param>
         public void Intersect(List<Graphic> Graphics, Geometry Cutter)
         {
+            this.GService.IntersectCompleted -= Service_Completed;
+            this.GService.Failed -= this.Service_Failed;
             this.GService.IntersectCompleted += Service_Completed;
             this.GService.Failed += this.Service_Failed;
 
@@ -94,6 +98,8 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         /// <param name="Graphics">Geometries to simplify</param>
         public void Simplify(List<Graphic> Graphics)
         {
+            this.GService.SimplifyCompleted -= Service_Completed;
+            this.GService.Failed -= this.Service_Failed;
             this.GService.SimplifyCompleted += Service_Completed;
             this.GService.Failed += this.Service_Failed;
 
@@ -130,6 +136,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         public void TrimExtend(List<Polyline> Targets, List<Polyline> Geometries)
         {
             _Targets = Targets;
+            _CurrentID = 0;
             this.TrimExtend(Geometries);
         }
 
