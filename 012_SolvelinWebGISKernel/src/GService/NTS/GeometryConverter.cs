@@ -107,7 +107,7 @@ namespace Solvelin.WebGIS.Kernel.GService.NTS
 
         public static ESRI.ArcGIS.Client.Geometry.Envelope ToAGSGeometry(this NetTopologySuite.Geometries.Envelope Geometry)
         {
-            return new ESRI.ArcGIS.Client.Geometry.Envelope(Geometry.MinX, Geometry.MaxX, Geometry.MinY, Geometry.MaxY);
+            return new ESRI.ArcGIS.Client.Geometry.Envelope(Geometry.MinX, Geometry.MinY, Geometry.MaxX, Geometry.MaxY);
         }
 
         //----------------------------------------------------------------------
