@@ -32,7 +32,7 @@ namespace Solvelin.WebGIS.Kernel.General
 
             // With no clicked objects, ClearAll is set and every currently selected object is
             // listed for removal.
-            if (Objects == null) { output.ClearAll = true; output.XObjects = CurrentSelection.ToList(); return output; }
+            if (Objects == null) { output.ClearAll = true; output.XObjects = CurrentSelection == null ? new List<T>() : CurrentSelection.ToList(); return output; }
             
 
             // With no current selection, all clicked objects are new and ClearAll stays false.
