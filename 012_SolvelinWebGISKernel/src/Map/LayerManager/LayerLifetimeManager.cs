@@ -46,7 +46,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerManager
         internal static void CheckLayerToken(MapLayerProxy LayerProxy)
         {
             //如果是套接圖層才更新 Token
-            if (LayerProxy is ISecuredLayerProxy)
+            if (MapServerManager != null && LayerProxy is ISecuredLayerProxy)
             {
                 ISecuredLayerProxy cLayer = (ISecuredLayerProxy)LayerProxy;
 
