@@ -107,9 +107,9 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                         //Override aus MXD, falls gesetzt
                         foreach (var vItem in xVisibleLayers)
                         {
-                            if (vItem == i)
+                            if (vItem == xLayerInfos[i].ID)
                             {
-                                xResult.Add(i);
+                                xResult.Add(xLayerInfos[i].ID);
                                 break;
                             }
                         }
@@ -119,7 +119,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                         //Sonst Voreinstellung im MapService nutzen
                         if (xLayerInfos[i].DefaultVisibility)
                         {
-                            xResult.Add(i);
+                            xResult.Add(xLayerInfos[i].ID);
                         }
                     }
                 }
@@ -179,20 +179,20 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                         //Eventuelle Masterlock für Gesamt-Layersichtbarkeit setzen
                         if (xLayerInfos.Length == 1)
                         {
-                            xVisibilityMasterLock = xVisibleSubLayers.Contains(0);
+                            xVisibilityMasterLock = xVisibleSubLayers.Contains(xLayerInfo.ID);
                             xSubLayer.IsVisible = true;
                         }
                         else
-                            xSubLayer.IsVisible = xVisibleSubLayers.Contains(i);
+                            xSubLayer.IsVisible = xVisibleSubLayers.Contains(xLayerInfo.ID);
 
                         var xSubInit = new SubLayerInitializer(string.Format("{0}/{1}", Url, xSubLayer.ID), xLayer.Token, xSubLayer);
                         xSubInit.Initialize();
                     }
                 }
 
-                if (xVisibilityMasterLock && DefaultVisibility)
+                if (xLayerInfos.Length == 1)
                 {
-                    Visibility = true;
+                    Visibility = xVisibilityMasterLock && DefaultVisibility;
                 }
                 else
                     Visibility = DefaultVisibility;
