@@ -33,6 +33,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
