@@ -78,7 +78,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                             pDict.Add(l.InternalID, l.ID);
                             break;
                         case PostInitializationMappingMode.Alias:
-                            pDict.Add(l.Alias, l.ID);
+                            if (!pDict.ContainsKey(l.Alias)) pDict.Add(l.Alias, l.ID);
                             break;
                         default:
                             break;
