@@ -32,6 +32,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
         void cLayer_Initialized(object sender, EventArgs e)
         {
             _Layer.Initialized -= new EventHandler<EventArgs>(cLayer_Initialized);
+            _Layer.InitializationFailed -= new EventHandler<EventArgs>(cLayer_InitializationFailed);
 
             _LayerInitialized();
         }
