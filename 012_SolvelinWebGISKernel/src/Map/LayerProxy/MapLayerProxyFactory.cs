@@ -361,10 +361,10 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                     if (cLayerProxy is IMSMapServiceLayerProxy)
                         cLayerProxy.CheckUrl = ((IMSMapServiceLayerProxy)cLayerProxy).BaseUrl;
 
-                    if (cLayerProxy is WMSMapServiceLayerProxy)
+                    else if (cLayerProxy is WMSMapServiceLayerProxy)
                         cLayerProxy.CheckUrl = ((WMSMapServiceLayerProxy)cLayerProxy).BaseUrl;
 
-                    if (cLayerProxy is MarMapServiceLayerProxy)
+                    else if (cLayerProxy is MarMapServiceLayerProxy)
                         cLayerProxy.CheckUrl = ((MarMapServiceLayerProxy)cLayerProxy).BaseUrl;
 
                     else
@@ -449,7 +449,8 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                 WMSMapServiceLayer oWMSLayer = (WMSMapServiceLayer)cLayer;
                 clonedLayer = new WMSMapServiceLayer()
                 {
-                    Url = oWMSLayer.Url
+                    Url = oWMSLayer.Url,
+                    ImageFormat = oWMSLayer.ImageFormat
                 };
             }
             else if (cLayer is MarMapServiceLayer)
