@@ -94,9 +94,9 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                     {
                         foreach (int pVL in pVisibleLayers)
                         {
-                            if (pVL == i)
+                            if (pVL == pLayerInfos[i].ID)
                             {
-                                pLayersList.Add(i);
+                                pLayersList.Add(pLayerInfos[i].ID);
                                 break;
                             }
                         }
@@ -105,7 +105,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
                     {
                         if (pLayerInfos[i].DefaultVisibility)
                         {
-                            pLayersList.Add(i);
+                            pLayersList.Add(pLayerInfos[i].ID);
                         }
                     }
                 }
@@ -137,13 +137,13 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 
                     if (pLayerInfos.Length == 1)
                     {
-                        pVisibilityFromService = pLayersList.Contains(0);
+                        pVisibilityFromService = pLayersList.Contains(pLayerInfos[i].ID);
                         pSubLayer.IsVisible = true;
                         pLayersList.Add(pSubLayer.ID);
                     }
                     else
                     {
-                        pSubLayer.IsVisible = pLayersList.Contains(i);
+                        pSubLayer.IsVisible = pLayersList.Contains(pLayerInfos[i].ID);
                     }
                 }
 
