@@ -74,7 +74,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
             set
             {
                 _AdvancedSettingEnabled = value;
-                NotifyPropertyChanged("AdvancedSettingEnabled");
+                NotifyPropertyChanged("AdvancedSettingsEnabled");
             }
         }
 
