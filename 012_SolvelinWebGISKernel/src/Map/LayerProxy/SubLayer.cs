@@ -126,7 +126,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 			set
 			{
 				_AdvancedSettingEnabled = value;
-				NotifyPropertyChanged("AdvancedSettingEnabled");
+				NotifyPropertyChanged("AdvancedSettingsEnabled");
 			}
 		}
 
