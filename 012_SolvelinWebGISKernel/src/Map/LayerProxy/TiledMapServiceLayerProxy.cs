@@ -95,6 +95,8 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerProxy
 				client.DownloadStringCompleted += new DownloadStringCompletedEventHandler(client_DownloadStringCompleted);
 
 				string remoteURL = string.Format("{0}?f=json", Url);
+				if (!string.IsNullOrEmpty(Token))
+					remoteURL += "&token=" + Uri.EscapeDataString(Token);
 				client.DownloadStringAsync(new Uri(remoteURL));
 			}
 		}
