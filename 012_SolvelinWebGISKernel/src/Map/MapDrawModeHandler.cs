@@ -37,7 +37,10 @@ namespace Solvelin.WebGIS.Kernel.Map
             // A width of zero is taken to mean the map is not laid out yet.
             if (_Map.ActualWidth == 0)
             {
+                _Map.Loaded -= Map_Loaded;
+                _Map.SizeChanged -= Map_SizeChanged;
                 _Map.Loaded += Map_Loaded;
+                _Map.SizeChanged += Map_SizeChanged;
             }
             else
             {
@@ -47,8 +50,19 @@ namespace Solvelin.WebGIS.Kernel.Map
 
         void Map_Loaded(object sender, RoutedEventArgs e)
         {
-            // Unsubscribes so that the mode is applied only on the first Loaded event.
+            // Unsubscribes so that the mode is applied only on the first Loaded or SizeChanged event.
             _Map.Loaded -= Map_Loaded;
+            _Map.SizeChanged -= Map_SizeChanged;
+            SetMode();
+        }
+
+        void Map_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (_Map.ActualWidth == 0)
+                return;
+
+            _Map.Loaded -= Map_Loaded;
+            _Map.SizeChanged -= Map_SizeChanged;
             SetMode();
         }
 
