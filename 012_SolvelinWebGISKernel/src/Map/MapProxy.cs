@@ -1759,7 +1759,7 @@ namespace Solvelin.WebGIS.Kernel.Map
         /// </summary>
         private void StructuredLayer_OnSubLayerQueryPrepare(ServiceLayerProxy sender, SubLayerEventArgs e)
         {
-            OnSubLayerQueryPrepare(this, new MapSubLayerEventArgs(sender, e.TargetSubLayer));
+            if (OnSubLayerQueryPrepare != null) OnSubLayerQueryPrepare(this, new MapSubLayerEventArgs(sender, e.TargetSubLayer));
         }
 
         /// <summary>
