@@ -86,7 +86,7 @@ namespace Solvelin.WebGIS.Kernel.Map.Query
             foreach (var lField in FieldCollection.Descendants("FIELD"))
             {
                 lName = lField.Attribute("name").Value;
-                if (lName.Contains('.'))
+                if (lName.Contains('.') && !Feature.Attributes.ContainsKey(lName.Substring(lName.LastIndexOf('.') + 1)))
                 {
                     lName = lName.Substring(lName.LastIndexOf('.') + 1);
                 }
