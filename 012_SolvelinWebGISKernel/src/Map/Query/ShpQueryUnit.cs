@@ -45,6 +45,7 @@ namespace Solvelin.WebGIS.Kernel.Map.Query
                                 if (lGraphic.Geometry.Intersects(lGeom))
                                 {
                                     Features.Add(CreateGraphic(lGraphic, lColumns));
+                                    break;
                                 }
                             }
                         }
