@@ -276,6 +276,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
                     _CurrentMapDrawProxy.ResetMode();
                 }
             }
+            StopLineDrawing();
             _CurrentMapDrawProxy = cMapDrawProxy;
             RefreshCurrentMode();            
         }
@@ -379,6 +380,10 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
         internal void ClearTargetGraphics()
         {
             TargetGraphics = new List<Graphic>();
+            if (CurrentMap == null)
+            {
+                return;
+            }
             var tmpgs = from x in CurrentMap.GLInfo.Graphics where x.Attributes.ContainsKey(_TargetGraphicID) select x;
             foreach (var tmpg in tmpgs.ToArray())
             {
@@ -390,6 +395,14 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
             if (_TargetGraphics.Contains(cGraphic))
             {
                 _TargetGraphics.Remove(cGraphic);
+                if (CurrentMap != null)
+                {
+                    var tmpgs = from x in CurrentMap.GLInfo.Graphics where x.Attributes.ContainsKey(_TargetGraphicID) && x.Attributes[_TargetGraphicID] == cGraphic select x;
+                    foreach (var tmpg in tmpgs.ToArray())
+                    {
+                        CurrentMap.GLInfo.Graphics.Remove(tmpg);
+                    }
+                }
             }
         }
         private void SetBufferDistance(Geometry Geometry)
@@ -705,7 +718,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask
                         Xgrp.Geometry = ESRI.ArcGIS.Client.Geometry.Geometry.Clone(item.Geometry);
 
                         Xgrp.Symbol = X;
-                        Xgrp.Attributes.Add(_TargetGraphicID, null);
+                        Xgrp.Attributes.Add(_TargetGraphicID, item);
                         CurrentMap.GLInfo.Graphics.Add(Xgrp);
                     }
                 }
