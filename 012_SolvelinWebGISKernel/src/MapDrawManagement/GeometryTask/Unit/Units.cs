@@ -97,6 +97,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask.Unit
             DifferenceTask T = new DifferenceTask();
             T.TaskCompleted += new EventHandler<BasicTaskEventArgs>(Task_TaskCompleted);
             T.TaskFailed += new EventHandler<BasicTaskFailedEventArgs>(Task_TaskFailed);
+            T.Execute(_Graphics, _Cutter.Geometry);
         }
 
         private void SetTargetGraphics()
