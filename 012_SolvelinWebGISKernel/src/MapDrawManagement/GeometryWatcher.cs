@@ -191,6 +191,8 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement
                 _LastGeometry = Geometry.Clone(e.Geometry);
             }
 
+            IsDrawing = false;
+
             switch (_MapDraw.DrawMode)
             {
                 case DrawMode.Point:
@@ -203,7 +205,6 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement
 
             _MeasurePoints = null;
             _LastPoint = null;
-            IsDrawing = false;
         }
 
         private void Map_MouseMove(object sender, MouseEventArgs e)
@@ -233,6 +234,12 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement
         private void ResetOutput()
         {
             _LastGeometry = null;
+            if (_LastGraphic != null && CurrentMapProxyHandler != null)
+            {
+                MapProxy cMP = CurrentMapProxyHandler();
+                if (cMP != null && cMP.GLInfo.Graphics.Contains(_LastGraphic))
+                    cMP.GLInfo.Graphics.Remove(_LastGraphic);
+            }
             _LastGraphic = null;
             Results.Clear();
             ShowOutput(string.Empty);
@@ -324,7 +331,12 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement
                 case DrawMode.Arrow:
                 case DrawMode.Triangle:
                 case DrawMode.Ellipse:
-                    ShowGeometryInfo(new Geometry[] { _LastGeometry });
+                    if (!IsDrawing)
+                    {
+                        Geometry cGeom = _LastGeometry;
+                        ShowGeometryInfo(new Geometry[] { cGeom });
+                        _LastGeometry = cGeom;
+                    }
                     bShowOutput = false;
                     break;
                 //... POLYGON
