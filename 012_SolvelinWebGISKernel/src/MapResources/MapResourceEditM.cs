@@ -416,7 +416,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
                 Boolean tDoAddNewResource = false;
 
 
-                if ((CurrentGroup != SelectedGroup) || Copy)
+                if ((SelectedGroup != null) && ((CurrentGroup != SelectedGroup) || Copy))
                     //Group selection mode (+1/2)
                     //Group selection - on MapResource copy
                 {
@@ -431,7 +431,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources
                     CurrentGroup = _SelectedGroup;
                     tDoAddNewResource = true;
                 }
-                else if ((ResourceEditor.CurrentResource != null) && (tNewResourceProxy.GetType().Equals(ResourceEditor.CurrentResource.GetType())))
+                else if ((ResourceEditor.CurrentResource != null) && (tEditTemplate.CurrentResource.GetType().Equals(ResourceEditor.CurrentResource.GetType())))
                     //New MapResource and old MapResource are the same type
                 {
                     tReplacement = tCurResourceProxy;
