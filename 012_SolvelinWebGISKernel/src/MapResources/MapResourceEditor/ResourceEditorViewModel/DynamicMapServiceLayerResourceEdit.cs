@@ -76,6 +76,7 @@ namespace Solvelin.WebGIS.Kernel.MapResources.MapResourceEditor.ResourceEditorVi
 
             cResource.Url = this.BasicSettings.Url;
             cResource.UseProxyUrl = this.UseProxyUrl;
+            if (this.ImageFormat != null) { ((DynamicMapServiceLayerResource)cResource).ImageFormat = this.ImageFormat.EnumMember; }
             this.SetResourceProperties(cResource); // set base properties to resource
             this.CheckSubLayerSettings((IStructuredMapResource)cResource);      // check sublayers settings
 
