@@ -62,6 +62,8 @@ namespace Solvelin.WebGIS.Kernel.MapResources
         void pComunicator_OnFailed(NetComunicator sender, string e)
         {
             ResetComunicator(sender);
+            Output.Source = new List<MapResourcePickerResDef>();
+            TotalItems = 0;
         }
 
         void pComunicator_OnExecuteCompleted(NetComunicator sender, string e)
