@@ -25,7 +25,8 @@ namespace Solvelin.WebGIS.Kernel.MapResources
             set
             {
                 _Name = value;
-                OrigName = value;
+                if (OrigName == null)
+                    OrigName = value;
                 NotifyPropertyChanged("Name");
             }
         }
