@@ -156,7 +156,10 @@ namespace Solvelin.WebGIS.Kernel.Project.XML
                         }
                     }
 
-                    map.Layers.Add(layerProxy);
+                    if (layerProxy != null)
+                    {
+                        map.Layers.Add(layerProxy);
+                    }
                 }
             }
 
