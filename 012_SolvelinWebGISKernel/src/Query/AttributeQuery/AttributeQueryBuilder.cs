@@ -55,7 +55,7 @@ namespace Solvelin.WebGIS.Kernel.Query.AttributeQuery
         {
             if (_QueryCompleted != null && !string.IsNullOrWhiteSpace(this.LayerUrl) && ! string.IsNullOrWhiteSpace(this.WhereClause))
             {
-                AttributeQueryUnit _QueryDef = new AttributeQueryUnit(){LayerName=this.LayerName , LayerUrl=this.LayerUrl, SubLayerName=this.SubLayer.LayerName,  WhereClause=this.WhereClause};
+                AttributeQueryUnit _QueryDef = new AttributeQueryUnit(){LayerName=this.LayerName , LayerUrl=this.LayerUrl, SubLayerName=this.SubLayer != null ? this.SubLayer.LayerName : null,  WhereClause=this.WhereClause};
                 AttributeQueryBuilderEventArgs _Args = new AttributeQueryBuilderEventArgs(this.TargetMapManager.ActiveMap,_QueryDef, AutoSaveExpression ? BuilderMode.SaveAndExecute : Mode );
                 _QueryCompleted(this ,  _Args);
             }
