@@ -149,6 +149,11 @@ namespace Solvelin.WebGIS.Kernel.Query
         private ESRI.ArcGIS.Client.Draw _MapDraw;
         private void SetMapDraw()
         {
+            if (_MapDraw != null)
+            {
+                _MapDraw.IsEnabled = false;
+                _MapDraw.DrawComplete -= new EventHandler<DrawEventArgs>(MapDraw_DrawComplete);
+            }
             _MapDraw = null;
             if (CurrentMap != null)
             {
