@@ -47,7 +47,7 @@ namespace Solvelin.WebGIS.Kernel.Query.QueryPresenter
                     {
                         //Jinak se při textu s čárkou misto tečky jedno vrátí null. Takový stav se možná v budoucnu na odstraní sám od sebe (?)
                         sAttribute = sAttribute.Replace(",", ".");
-                        double.TryParse(sAttribute, NumberStyles.Number, CultureInfo.InvariantCulture, out dRet);
+                        if (!double.TryParse(sAttribute, NumberStyles.Number, CultureInfo.InvariantCulture, out dRet)) dRet = double.NaN;
                     }
                 }
             }
@@ -406,7 +406,7 @@ namespace Solvelin.WebGIS.Kernel.Query.QueryPresenter
                                 break;
                             //esriFieldTypeGlobalID
                             case ESRI.ArcGIS.Client.Field.FieldType.GlobalID:
-                                sGridFeatureField = String.Format("N{0}", iCountDouble++);
+                                sGridFeatureField = String.Format("S{0}", iCountString++);
                                 break;
                             //esriFieldTypeInteger
                             case ESRI.ArcGIS.Client.Field.FieldType.Integer:
