@@ -100,7 +100,7 @@ namespace Solvelin.WebGIS.Kernel.Query.UC
                     FieldType.SmallInteger,
                     FieldType.Integer
                 };
-                string TextToBeAdded = (_TypesNotRequireDoubleQuatation.Contains(_SelectedSubLayerField.FieldType)) ? _SelectedDomainKVPs.Key.ToString() : string.Format("'{0}'", _SelectedDomainKVPs.Key);
+                string TextToBeAdded = (_TypesNotRequireDoubleQuatation.Contains(_SelectedSubLayerField.FieldType)) ? _SelectedDomainKVPs.Key.ToString() : string.Format("'{0}'", Convert.ToString(_SelectedDomainKVPs.Key).Replace("'", "''"));
                 this.SetSQLText(TextToBeAdded);//double click - adds the Domain Value to the SQLDefinition
             }
         }
