@@ -109,7 +109,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
             string gval;
             foreach(DataColumn dc in ColumnCollection.Columns)
             {
-                gval = (Gr.Attributes[dc.Name] == null) ? string.Empty : Gr.Attributes[dc.Name].ToString();
+                gval = (Gr.Attributes[dc.Name] == null) ? string.Empty : (Gr.Attributes[dc.Name] is double) ? ((double)Gr.Attributes[dc.Name]).ToString(CultureInfo.InvariantCulture) : Gr.Attributes[dc.Name].ToString();
                 Attributes.Add(dc.ID, new XAttribute(gval));
             }
         }
@@ -234,7 +234,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
                 }
                 else
                 {
-                    V = Value.ToString();
+                    V = (Value == null) ? "" : Value.ToString();
                 }
                 Attributes[Converter[Key]].Value = V;
             }
