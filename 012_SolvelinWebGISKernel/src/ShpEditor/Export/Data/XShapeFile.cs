@@ -235,6 +235,8 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
                     break;
                 case "StartEditing":
                     this.IsReadOnly = false;
+                    if (this.StartEditingCallback != null)
+                        this.StartEditingCallback(this);
                     break;
                 case "StopEditing":
                     this.IsReadOnly = true;
