@@ -398,7 +398,8 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 					String FolderName = Path.Combine(cFolderName, Path.GetDirectoryName(cShpFileName));
 					SF.ReadZip(ShapeFileName, FolderName, cShpData, cDbfData);
 					return CreateSHP(SF, cShowSHP);
-				} catch (Exception) {
+				} catch (Exception ex) {
+					MessageBox.Show(String.Format("{0}\n{1}", cShpFileName, ex.Message));
 					return null;
 				}
 			} else {
@@ -520,6 +521,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 
 			Dictionary<GeometryType, IList<Geometry>> GeometrySet = null;
 			GeometrySet = Geometries.CatgorizeGeometries();
+			XShapeFile Result = null;
 
 			foreach (KeyValuePair<GeometryType, IList<Geometry>> Geometries_Item in GeometrySet) {
 
@@ -543,9 +545,11 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 					ShapeLayer.HasEdits = true;
 				}
 
-				return CreatedSHP;
+				if (Result == null) {
+					Result = CreatedSHP;
+				}
 			}
-			return null;
+			return Result;
 		}
 
 		public XShapeFile CreateSHP(ShapeFile SHP, bool cShow)
@@ -779,6 +783,9 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 			ShpFileManager Fmngr = new ShpFileManager();
 			if (!Fmngr.SaveZip(Y, out EMsg)) {
 				CurrentZipFile = null;
+				if (String.IsNullOrWhiteSpace(EMsg) == false) {
+					MessageBox.Show(EMsg);
+				}
 			}
 		}
 
@@ -1133,7 +1140,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor
 		protected override void MapManager_OnActiveMapChanged(object sender, MapManagerMapChangedEventArgs e)
 		{
 			base.MapManager_OnActiveMapChanged(sender, e);
-			SetMapDrawProxy(e.ActiveMap.MapDrawProxy);
+			SetMapDrawProxy(e.ActiveMap != null ? e.ActiveMap.MapDrawProxy : null);
 		}
 
         #endregion
