@@ -40,9 +40,9 @@ namespace Solvelin.WebGIS.MapServer
             this.SecToken = SecToken;
             this.Expiration = Expiration;
             this.Folders = Folders;
-            // Fires one minute before expiry and then every Expiration minutes, e.g. 30 gives the
-            // first tick at 29 minutes and then every 30.
-            ExpirationTimer = new System.Threading.Timer(TimerCallback, null, TimeSpan.FromMinutes(Expiration-1), TimeSpan.FromMinutes(Expiration));
+            // Fires one minute before expiry and then every Expiration-1 minutes, e.g. 30 gives the
+            // first tick at 29 minutes and then every 29.
+            ExpirationTimer = new System.Threading.Timer(TimerCallback, null, TimeSpan.FromMinutes(Expiration-1), TimeSpan.FromMinutes(Expiration-1));
 
         }
 
