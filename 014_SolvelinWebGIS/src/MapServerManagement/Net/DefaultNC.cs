@@ -48,9 +48,17 @@ namespace Solvelin.WebGIS.MapServerManagement.Net
                             // callback; any other exception is rethrown on the dispatcher thread.
                             this.client_ExecuteCompleted(null, ex, cCallback);
                         }
+                        catch (TimeoutException ex)
+                        {
+                            this.client_ExecuteCompleted(null, ex, cCallback);
+                        }
                         catch (Exception)
                         {
                             throw;
+                        }
+                        finally
+                        {
+                            ((ICommunicationObject)lClient).Abort();
                         }
                     }));
                 }, cCallback);
@@ -82,6 +90,10 @@ namespace Solvelin.WebGIS.MapServerManagement.Net
                         }
                         catch (Exception) {
                             throw;
+                        }
+                        finally
+                        {
+                            ((ICommunicationObject)lClient).Abort();
                         }
                     }));
                 }, cCallback);
@@ -130,7 +142,9 @@ namespace Solvelin.WebGIS.MapServerManagement.Net
             // The transport follows the URL scheme, so an "https" prefix in any letter case
             // selects HTTPS.
             ChannelFactory<IWebMapServer> customChannel = new ChannelFactory<IWebMapServer>(this.CreateBinding(lUrl.ToLower().StartsWith("https")), new EndpointAddress(lUrl));
-            return customChannel.CreateChannel();
+            IWebMapServer lChannel = customChannel.CreateChannel();
+            ((ICommunicationObject)lChannel).Closed += (s, e) => customChannel.Abort();
+            return lChannel;
         }
 
         private CustomBinding CreateBinding(bool cHttpsMode)
