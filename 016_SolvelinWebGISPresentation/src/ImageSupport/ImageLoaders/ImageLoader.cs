@@ -19,6 +19,7 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
 
       #region Variables
       private Timer _Timer;
+      private int _Finished;
       #endregion
 
       #region CTOR
@@ -31,6 +32,7 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
       #region Methods
       public void LoadMapImage(MapImageBasicSettings BaseSettings, MapImageVariableSettings VarSettings)
       {
+         Interlocked.Exchange(ref _Finished, 0);
          CreateUrl(BaseSettings, VarSettings, LoadImageFromUrl);
          _Timer = new Timer(TimerCallback, null, LoadTimeout, 0);
       }
@@ -56,6 +58,7 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
          }
          catch (Exception)
          {
+            bitmap = null;
          }
 
          NotifyFinish(bitmap);
@@ -68,12 +71,17 @@ namespace Solvelin.WebGIS.Presentation.ImageSupport.ImageLoaders
 
       private void NotifyFinish(BitmapImage bi)
       {
-         if (_Timer != null)
-            _Timer.Dispose();
+         if (Interlocked.Exchange(ref _Finished, 1) == 1)
+            return;
 
-         if (OnFinish != null)
+         var timer = Interlocked.Exchange(ref _Timer, null);
+         if (timer != null)
+            timer.Dispose();
+
+         var handler = OnFinish;
+         if (handler != null)
          {
-            OnFinish(this, new ImageLoaderEventArgs { CustomImage = bi });
+            handler(this, new ImageLoaderEventArgs { CustomImage = bi });
          }
       }
       #endregion
