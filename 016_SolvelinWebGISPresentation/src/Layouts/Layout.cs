@@ -441,6 +441,7 @@ namespace Solvelin.WebGIS.Presentation.Layouts
                             LLTUC.DataContext = this;
                             LayoutTemplateForm  = LLTUC;
                     }
+                    else LayoutTemplateForm = null;
 
                     LayoutTemplateContainer.Child = LayoutTemplateView;
                     _CurrentTemplateDef = TemplateDef;
