@@ -255,7 +255,7 @@ namespace Solvelin.WebGIS.Presentation.Layouts
 
             if (FTM != null)
             {
-                if (!MultipleLayouts) Layouts.Clear();
+                if (!MultipleLayouts) RemoveLayouts(Layouts.ToArray());
 
                 Layouts.Add((Layout)FTM);
                 CurrentLayout = FTM;
@@ -320,13 +320,15 @@ namespace Solvelin.WebGIS.Presentation.Layouts
         {
             foreach (var TL in LayoutsToRemove)
             {
+                if (_DroppedLayout == TL) _DroppedLayout = null;
                 if (CurrentLayout == TL)
                 {
                     _CurrentLayout = null;
+                    LayoutTemplateContainer.Child = null;
                     CurrentLayout = null;
                 }
 
-                if (LayoutsVisualStack.Children.Contains(TL.LayoutTemplateView)) LayoutsVisualStack.Children.Remove(TL.LayoutTemplateView);
+                if (LayoutsVisualStack.Children.Contains(TL.LayoutTemplateContainer)) LayoutsVisualStack.Children.Remove(TL.LayoutTemplateContainer);
                 TL.Dispose();
                 Layouts.Remove(TL);
             }
