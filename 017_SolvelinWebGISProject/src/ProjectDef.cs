@@ -40,13 +40,14 @@ namespace Solvelin.WebGIS.Project
 
     private void Initialize(string cStringDef)
     {
-      // Double quotes become single quotes so both quote styles split the same way. "\"My map\"
-      // C:\p.xml" gives "My map" and "C:\p.xml"; with no quotes there is one part and the whole
+      // A line that starts with a double or single quote holds the quoted name, then the location.
+      // "\"My map\" C:\p.xml" gives "My map" and "C:\p.xml"; with no leading quote the whole
       // line is the location.
-      string[] vPrts = cStringDef.Replace('"', '\'').Split(new[] { '\'' }, StringSplitOptions.RemoveEmptyEntries);
-      if (vPrts.Length > 1)
+      string cLine = cStringDef.Trim();
+      int nEnd = cLine.Length > 0 && (cLine[0] == '"' || cLine[0] == '\'') ? cLine.IndexOf(cLine[0], 1) : -1;
+      if (nEnd > 0)
       {
-        Initialize(vPrts[0].Trim(), vPrts[1].Trim());
+        Initialize(cLine.Substring(1, nEnd - 1).Trim(), cLine.Substring(nEnd + 1).Trim());
       }
       else { Initialize(Path.GetFileName(cStringDef), cStringDef); }
   }
@@ -63,7 +64,7 @@ namespace Solvelin.WebGIS.Project
     /// </summary>
     private string CreateSettingsEntry()
     {
-      if (Name.Equals(Path.GetFileName(Location), StringComparison.CurrentCultureIgnoreCase))
+      if (Name.Equals(Path.GetFileName(Location), StringComparison.Ordinal))
       {
         return Location;
       }
