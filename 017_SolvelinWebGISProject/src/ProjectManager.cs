@@ -355,8 +355,8 @@ namespace Solvelin.WebGIS.Project
       }
 
       XDocument doc = this.ProjManager.CreateProjectDoc();
-      this.SaveProject(doc, this.ProjManager.ProjectLocation);
-      this.NotifyProjectSaved();
+      if (this.SaveProject(doc, this.ProjManager.ProjectLocation))
+        this.NotifyProjectSaved();
     }
 
     private void SaveProjectAs()
@@ -364,7 +364,7 @@ namespace Solvelin.WebGIS.Project
       string cFileName = this.SaveCustomProject();
       if (!string.IsNullOrWhiteSpace(cFileName))
       {
-        this.NotifyProjectSaved(Path.GetFileName(cFileName), cFileName);
+        this.NotifyProjectSaved(Path.GetFileNameWithoutExtension(cFileName), cFileName);
       }
     }
 
