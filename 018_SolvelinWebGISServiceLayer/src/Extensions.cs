@@ -9,9 +9,9 @@ namespace Solvelin.WebGIS.ServiceLayer
         internal static double ParseDouble(string s, double DefaultValue)
         {
             double result = DefaultValue;
-            // TryParse leaves result at 0 on failure, not DefaultValue; commas become dots so
-            // "3,5" reads as 3.5.
-            double.TryParse(s.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out result);
+            // Text that is no number gives DefaultValue; commas become dots so "3,5" reads as 3.5.
+            if (!double.TryParse(s.Replace(",", "."), NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+                result = DefaultValue;
             return result;
         }
 
