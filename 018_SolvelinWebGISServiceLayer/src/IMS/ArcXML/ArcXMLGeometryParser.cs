@@ -194,8 +194,8 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
         }
 
         /// <summary>
-        /// Returns bare POINT elements for points and multipoints, or one PATH or RING element for
-        /// polylines and polygons. Any other geometry type returns an empty string.
+        /// Returns bare POINT elements for points and multipoints, or one PATH or RING element per
+        /// part for polylines, polygons and envelopes. Any other geometry type returns an empty string.
         /// </summary>
         public static string CreateArcXMLShape(Geometry Shape)
         {
@@ -223,6 +223,19 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
                 Polygon PG = (Polygon)Shape;
                 Result = ArcXMLGeometryCreate("RING", PG.Rings);
             }
+            else if (Shape is Envelope)
+            {
+                Envelope E = (Envelope)Shape;
+                PointCollection R = new PointCollection();
+                R.Add(new MapPoint(E.XMin, E.YMin));
+                R.Add(new MapPoint(E.XMin, E.YMax));
+                R.Add(new MapPoint(E.XMax, E.YMax));
+                R.Add(new MapPoint(E.XMax, E.YMin));
+                R.Add(new MapPoint(E.XMin, E.YMin));
+                System.Collections.ObjectModel.ObservableCollection<PointCollection> Rings = new System.Collections.ObjectModel.ObservableCollection<PointCollection>();
+                Rings.Add(R);
+                Result = ArcXMLGeometryCreate("RING", Rings);
+            }
             return Result;
         }
 
@@ -234,18 +247,18 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
         }
 
         /// <summary>
-        /// Writes the points of every collection in Shape, in order, inside a single element named
-        /// TagName.
+        /// Writes the points of every collection in Shape, in order, each collection inside its own
+        /// element named TagName.
         /// </summary>
         private static string ArcXMLGeometryCreate(string TagName, System.Collections.ObjectModel.ObservableCollection<PointCollection> Shape)
         {
             System.Text.StringBuilder Result = new System.Text.StringBuilder();
-            Result.AppendFormat("<{0}>", TagName);
             foreach (PointCollection PC in Shape)
             {
+                Result.AppendFormat("<{0}>", TagName);
                 AppendPointCollection(ref Result, PC);
+                Result.AppendFormat("</{0}>", TagName);
             }
-            Result.AppendFormat("</{0}>", TagName);
             return Result.ToString();
         }
 
