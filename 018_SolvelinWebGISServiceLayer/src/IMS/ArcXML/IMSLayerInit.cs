@@ -34,16 +34,22 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
         protected override void client_UploadStringCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             Exception error;
-            if (!CheckForError(e, out error))
+            try
             {
-                XDocument Result = XDocument.Parse(e.Result);
-                ParseLayers(Result);
-                ParseSpatialReference(Result);
-                ParseFullExtent(Result);
+                if (!CheckForError(e, out error))
+                {
+                    XDocument Result = XDocument.Parse(e.Result);
+                    ParseLayers(Result);
+                    ParseSpatialReference(Result);
+                    ParseFullExtent(Result);
+                }
             }
-            // This also runs after an error, when none of the handlers ran, so the callback must
-            // cope with layer data that was never filled in.
-            LayerInitialization();
+            finally
+            {
+                // This also runs after an error, when none or only some of the handlers ran, so the
+                // callback must cope with layer data that was never filled in.
+                LayerInitialization();
+            }
         }
 
     }
