@@ -233,8 +233,11 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS
         #region Data parsers
         private void ParseSpatialReference(XDocument XMLDocument)
         {
-            // The response is not read; the spatial reference is always WKID 102067.
-            this.SpatialReference = new SpatialReference(102067);
+            // The response is not read; without a spatial reference from the constructor, WKID 102067 is used.
+            if (this.SpatialReference == null)
+            {
+                this.SpatialReference = new SpatialReference(102067);
+            }
         }
 
         private void ParseFullExtent(XDocument XMLDocument)
