@@ -54,8 +54,13 @@ namespace Solvelin.WebGIS.ServiceLayer.Mar {
         private string ExtractImageURL(string ArcXMLString)
         {
             // Takes the first URLToImage element anywhere in the document, outside any namespace.
-            XElement URLToImageElement = XDocument.Parse(ArcXMLString).Descendants
-                (XName.Get("URLToImage", "")).FirstOrDefault();
+            XElement URLToImageElement;
+            try {
+                URLToImageElement = XDocument.Parse(ArcXMLString).Descendants
+                    (XName.Get("URLToImage", "")).FirstOrDefault();
+            } catch (System.Xml.XmlException) {
+                return string.Empty;
+            }
 
             if (URLToImageElement != null) {
                 return URLToImageElement.Value;
