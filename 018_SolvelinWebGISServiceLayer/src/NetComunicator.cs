@@ -86,8 +86,8 @@ namespace Solvelin.WebGIS.ServiceLayer
         {
             if (e != null)
             {
-                // The top message appears twice, since GetExceptionMessages appends it again.
-                StringBuilder SB = new StringBuilder(e.Message);
+                // GetExceptionMessages appends the top message.
+                StringBuilder SB = new StringBuilder();
                 Support.GetExceptionMessages(e, SB);
                 NotifyFailed(SB.ToString());
             }
@@ -103,8 +103,8 @@ namespace Solvelin.WebGIS.ServiceLayer
                 OnFailed(this, Output);
         }
         /// <summary>
-        /// Returns true when the response must not be used; only security errors and empty bodies
-        /// raise OnFailed, while cancellation and other errors stay silent.
+        /// Returns true when the response must not be used; errors and empty bodies
+        /// raise OnFailed, while cancellation stays silent.
         /// </summary>
         protected bool CheckForErrorGeneral(AsyncCompletedEventArgs e, out Exception ex)
         {
@@ -114,8 +114,7 @@ namespace Solvelin.WebGIS.ServiceLayer
                 return true;
             if (e.Error != null)
             {
-                if (e.Error is SecurityException)
-                    Failed(e.Error);
+                Failed(e.Error);
                 return true;
             }
             if (e is UploadStringCompletedEventArgs)

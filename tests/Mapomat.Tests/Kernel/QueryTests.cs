@@ -99,6 +99,18 @@ namespace Mapomat.Tests.Kernel
         }
 
         [Fact]
+        public void ImsQuery_HttpErrorEndsWithAMessage()
+        {
+            using (var srv = new LocalHttpServer())
+            {
+                var unit = RunImsQuery(srv, 1);
+
+                Assert.Empty(unit.Features);
+                Assert.Contains("404", unit.ErrMessage);
+            }
+        }
+
+        [Fact]
         public void AttributeQueryManager_KeepsTheAddedQueryAndHandsItToTheQuery()
         {
             var manager = new AttributeQueryManager();
