@@ -11,6 +11,9 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
     /// </summary>
     public class DefaultNC: NetCommunicator
     {
+        private static readonly object _factoryLock = new object();
+        private static ChannelFactory<IWebSpatialCatalog> _channelFactory;
+        private static String _channelFactoryUrl;
         /// <summary>
         /// Vytvoř WCF komunikační objekt
         /// </summary>
@@ -23,8 +26,15 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
                 return null;
             }
 
-            var channelFactory = new ChannelFactory<IWebSpatialCatalog>(CreateBinding(), new EndpointAddress(Url));
-            return channelFactory.CreateChannel();
+            lock (_factoryLock)
+            {
+                if (_channelFactory == null || _channelFactoryUrl != Url || _channelFactory.State == CommunicationState.Faulted || _channelFactory.State == CommunicationState.Closed)
+                {
+                    _channelFactory = new ChannelFactory<IWebSpatialCatalog>(CreateBinding(), new EndpointAddress(Url));
+                    _channelFactoryUrl = Url;
+                }
+                return _channelFactory.CreateChannel();
+            }
         }
         
 private static CustomBinding CreateBinding()
