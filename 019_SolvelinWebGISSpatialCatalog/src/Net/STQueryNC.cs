@@ -34,7 +34,20 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
                     client.BeginExecute(
                         WebSpatialCatalogTask.STQuery, 
                         arg,
-                        result => Application.Current.Dispatcher.BeginInvoke(new Action(() => client_ExecuteCompleted(client.EndExecute(result), null))),
+                        result => Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                        {
+                            WebSpatialCatalogOutputArgs endOutput;
+                            try
+                            {
+                                endOutput = client.EndExecute(result);
+                            }
+                            catch (Exception endEx)
+                            {
+                                client_ExecuteCompleted(null, endEx);
+                                return;
+                            }
+                            client_ExecuteCompleted(endOutput, null);
+                        })),
                         null);
                 }
                 catch (CommunicationException ex)
