@@ -22,7 +22,7 @@ namespace Solvelin.WPFTools.App
                         value = e.ElementAt(i + 1);
                         i++;
                     }
-                    res.Add(key, value);
+                    res[key] = value;
                 }
             }
             return res;

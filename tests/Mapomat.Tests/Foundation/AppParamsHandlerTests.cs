@@ -19,5 +19,13 @@ namespace Mapomat.Tests.Foundation
             Assert.Equal(string.Empty, res["debug"]);
             Assert.Equal("http://localhost/x", res["url"]);
         }
+
+        [Fact]
+        public void ParseParameters_ParameterGivenTwiceKeepsTheLastValue()
+        {
+            var res = new AppParamsHandler().ParseParameters(new[] { "-Project", "Katastr", "-project", "Obce" });
+
+            Assert.Equal("Obce", res.Single().Value);
+        }
     }
 }
