@@ -30,7 +30,6 @@ namespace Solvelin.WPFTools
     {
       const char RepChar = (char)(7); // Bell
       string Result = format;
-      string AtomTag = string.Empty;
       string FormatProp = string.Empty;
       int p;
       Regex r;
@@ -38,10 +37,13 @@ namespace Solvelin.WPFTools
       foreach (var item in args.OrderByDescending(x => {return x.Key;}))
       {
         r = new Regex(string.Format(@"\{{ *{0}[^}}]*\}}", item.Key));
-        AtomTag = r.Match(Result).Value;
-        p = AtomTag.IndexOf(":");
-        FormatProp = p > -1 ? AtomTag.Substring(p, AtomTag.Length - p - 1) : string.Empty;
-        Result = r.Replace(Result, string.Format("{{{0}{1}{2}}}", RepChar, rep_count++, FormatProp));
+        Result = r.Replace(Result, m =>
+        {
+          p = m.Value.IndexOfAny(new[] { ',', ':' });
+          FormatProp = p > -1 ? m.Value.Substring(p, m.Value.Length - p - 1) : string.Empty;
+          return string.Format("{{{0}{1}{2}}}", RepChar, rep_count, FormatProp);
+        });
+        rep_count++;
       }
 
       Result = Result.Replace(string.Format("{{{0}", RepChar), "{");
