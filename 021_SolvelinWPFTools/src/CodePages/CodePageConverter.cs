@@ -11,6 +11,11 @@ namespace Solvelin.WPFTools.CodePages
 
         public static byte[] ConvertCodePage(this IEnumerable<byte> Source, CPCode CPFrom, CPCode CPTo)
         {
+            if (CPTo == CPCode.UTF8 && CPFrom == CPCode.UTF8)
+            {
+                return Source.ToArray();
+            }
+
             if (CPTo == CPCode.UTF8)
             {
                 return ConvertToUTF8(Source, CPFrom);
