@@ -37,6 +37,6 @@ namespace Solvelin.WPFTools.Colors
 		/// </summary>
 		public static string ToHexString(this Color c) { return string.Format("#{0:X2}{1:X2}{2:X2}{3:X2}", c.A, c.R, c.G, c.B); }
 
-		public static string ToRgbString(this Color c) { return string.Format("RGB({0:X2}{1:X2}{2:X2})", c.R, c.G, c.B); }
+		public static string ToRgbString(this Color c) { return string.Format("RGB({0},{1},{2})", c.R, c.G, c.B); }
 	}
 }
