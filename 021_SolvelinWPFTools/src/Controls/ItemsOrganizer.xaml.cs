@@ -171,7 +171,7 @@ namespace Solvelin.WPFTools.Controls
                 {
                     Position1++;
                 }
-                DeltaIndex.Add(Position, Position1);
+                DeltaIndex[Position] = Position1;
                 Position += _ElementDimensions[i];
             }
             Double[] Keys = new Double[DeltaIndex.Count];
