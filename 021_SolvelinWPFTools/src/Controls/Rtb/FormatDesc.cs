@@ -103,7 +103,7 @@ namespace Solvelin.WPFTools.Controls.Rtb
                 , Begin
                 , _ScopeSeparator
                 , Length
-                , String.Join(_StyleSeparator.ToString(), Desc));
+                , String.Join(_StyleSeparator.ToString(), Desc ?? new List<String>()));
         }
     }
 }
