@@ -2,7 +2,7 @@
  * Spinner control whose IsWorking property starts and stops the rotation storyboard defined in the
  * XAML. The Loaded handler fetches the storyboard and sizes the rotating border and its rotation
  * centre from the control's size. Until Loaded has run cStb is null, so a true value set earlier
- * does not start the animation.
+ * starts the animation when Loaded runs.
  */
 using Solvelin.WPFTools;
 using System.Windows;
@@ -62,6 +62,7 @@ namespace Solvelin.WPFTools.Controls
       RT.CenterY = this.Height / 2;
       Rotor.Width = this.Width * 0.5;
       Rotor.Height = this.Height * 0.5;
+      if (IsWorking) { cStb.Begin(); }
     }
 
     public void SetWorkingStatus(bool WorkingStatus)
