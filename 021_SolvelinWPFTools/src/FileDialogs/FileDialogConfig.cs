@@ -15,9 +15,18 @@ namespace Solvelin.WPFTools.FileDialogs
     {
       get
       {
-        if (FilterDefs == null || FilterDefs.Count == 0) { return _DefaultExtension; }
-        return FilterDefs.First().Extensions;
+        if (FilterDefs == null || FilterDefs.Count == 0) { return ExtractExtension(_DefaultExtension); }
+        return ExtractExtension(FilterDefs.First().Extensions);
       }
+    }
+
+    private static string ExtractExtension(string cFilter)
+    {
+      string cPatterns = cFilter.Substring(cFilter.LastIndexOf('|') + 1);
+      string cFirst = cPatterns.Split(';')[0].Trim();
+      int nDot = cFirst.LastIndexOf('.');
+      string cExt = nDot >= 0 ? cFirst.Substring(nDot + 1) : cFirst;
+      return cExt == "*" ? string.Empty : cExt;
     }
 
     public string Filter
