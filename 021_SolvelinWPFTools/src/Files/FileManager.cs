@@ -33,7 +33,7 @@ namespace Solvelin.WPFTools.Files
     {
       List<CustomFileInfo> ListOfFiles = new List<CustomFileInfo>();
       OpenFileDialog d = new OpenFileDialog();
-      d.Filter = string.Format(CreateFilter(cPatterns));
+      d.Filter = CreateFilter(cPatterns);
       d.Multiselect = cMultiselect;
       byte[] buffer = null;
 
