@@ -33,6 +33,12 @@ namespace Solvelin.WPFTools.Net
       get { return _NetCommunicator; }
       set
       {
+        if (_NetCommunicator != null)
+        {
+          _NetCommunicator.OnRequestSended -= NetCommunicator_OnRequestSended;
+          _NetCommunicator.OnResponseReturned -= NetCommunicator_OnResponseReturned;
+          _NetCommunicator.OnReset -= NetCommunicator_OnReset;
+        }
         _NetCommunicator = value;
         NotifyPropertyChanged("NetCommunicator");
         // Handlers are attached after the notification, and only when the new value is not null.
