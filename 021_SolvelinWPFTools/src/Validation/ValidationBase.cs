@@ -58,7 +58,7 @@ namespace Solvelin.WPFTools.Validation
 
     protected void RegisterErrors(ValidationOutput ValidationOutput)
     {
-      if (ValidationOutput.IsOk && _InvalidProperties.Contains(ValidationOutput.PropertyName))
+      if (ValidationOutput.IsOk)
       {
         _InvalidProperties.Remove(ValidationOutput.PropertyName);
       }
