@@ -63,8 +63,10 @@ namespace Mapomat
 
         void Application_UnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            // Startup must have created the bootstrapper before this runs; otherwise the handler
-            // itself throws.
+            // Before Startup has created the bootstrapper there is nowhere to log, so the
+            // exception is left unhandled.
+            if (this._BootStrapper == null)
+                return;
             this._BootStrapper.AppDataContext.LogAppException(e.Exception);
             // Marking the exception handled keeps the application running after it has been
             // logged.
