@@ -109,6 +109,11 @@ namespace Solvelin.AppModules.MapoMatModule
 
 		private void SetMapDraw()
 		{
+			if (_MapDraw != null)
+			{
+				_MapDraw.IsEnabled = false;
+				_MapDraw.DrawComplete -= MapDraw_DrawComplete;
+			}
 			_MapDraw = null;
 
 			if (CurrentMap != null)

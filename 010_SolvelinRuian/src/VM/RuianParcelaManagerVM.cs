@@ -186,6 +186,8 @@ namespace Solvelin.Ruian.VM
 
     IEnumerator IEnumerable.GetEnumerator()
     {
+      if (this.LxParcela == null)
+        return System.Linq.Enumerable.Empty<Parcela>().GetEnumerator();
       return this.LxParcela.Parcely.GetEnumerator();
     }
 

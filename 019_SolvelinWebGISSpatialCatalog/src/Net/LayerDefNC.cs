@@ -30,7 +30,20 @@ namespace Solvelin.WebGIS.SpatialCatalog.Net
                     NotifyRequestSended();                    
                     client.BeginExecute(WebSpatialCatalogTask.LayerDefinitions,
                                         LayerDefTaskArgs,
-                                        result => Application.Current.Dispatcher.BeginInvoke(new Action(() => client_ExecuteCompleted(client.EndExecute(result), null))),
+                                        result => Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                                        {
+                                            WebSpatialCatalogOutputArgs endOutput;
+                                            try
+                                            {
+                                                endOutput = client.EndExecute(result);
+                                            }
+                                            catch (Exception endEx)
+                                            {
+                                                client_ExecuteCompleted(null, ParseExErrMessage(endEx));
+                                                return;
+                                            }
+                                            client_ExecuteCompleted(endOutput, null);
+                                        })),
                                         null);
                 }
                 catch (System.ServiceModel.CommunicationException ex)

@@ -88,6 +88,10 @@ namespace Solvelin.WebGIS.MapServerManagement.Net
                         {
                             this.client_ExecuteCompleted(null, ex, cCallback);
                         }
+                        catch (TimeoutException ex)
+                        {
+                            this.client_ExecuteCompleted(null, ex, cCallback);
+                        }
                         catch (Exception) {
                             throw;
                         }
