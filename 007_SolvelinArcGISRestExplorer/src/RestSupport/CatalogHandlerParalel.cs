@@ -50,7 +50,8 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
 
         private void QueryFolderCompleted(FolderHandler Target) {
             if (!string.IsNullOrWhiteSpace(Target.Result)) {
-                JObject jo = JObject.Parse(Target.Result);
+                JObject jo;
+                try { jo = JObject.Parse(Target.Result); } catch (Newtonsoft.Json.JsonReaderException) { jo = new JObject(); }
                 QueryFolders(AddFolders(jo));
                 QueryServices(AddServices(jo));
             }

@@ -54,7 +54,8 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
 
         private void QueryFolderCompleted(FolderHandler Target) {
             if (!string.IsNullOrWhiteSpace(Target.Result)) {
-                JObject json = JObject.Parse(Target.Result);
+                JObject json;
+                try { json = JObject.Parse(Target.Result); } catch (Newtonsoft.Json.JsonReaderException) { json = new JObject(); }
                 _FolderInfoShells.AddRange(AddFolders(json));
                 AddServices(json);
             }
