@@ -62,7 +62,7 @@ namespace Solvelin.Toolbar
         #endregion
 
         #region Private
-        private ToolbarItemTool XTool { get; set; }
+        private ToolbarItemTool PreviousTool { get; set; }
         #endregion
 
         public Toolbar()
@@ -100,7 +100,7 @@ namespace Solvelin.Toolbar
         {
             if ((CurrentTool != Tool) && (Tool != null))
             {
-                XTool = CurrentTool;
+                PreviousTool = CurrentTool;
                 CurrentTool = Tool;
                 ResetTool(true);
             }
@@ -110,7 +110,7 @@ namespace Solvelin.Toolbar
         {
             if (CurrentTool != null)
             {
-                XTool = CurrentTool; 
+                PreviousTool = CurrentTool; 
                 CurrentTool = null;
                 ResetTool(true);
             }
@@ -118,15 +118,15 @@ namespace Solvelin.Toolbar
 
         private void ResetTool(bool ChangeToolSelection)
         {
-            if (XTool != null)
+            if (PreviousTool != null)
             {
                 if (ChangeToolSelection)
                 {
-                    XTool.IsSelected = false;
+                    PreviousTool.IsSelected = false;
                 }                
                 if (OnToolbarItemSelectionChangedEvent != null) 
                 {
-                    OnToolbarItemSelectionChangedEvent(this, new ToolbarTbItemSelectionEventArgs(XTool, false));
+                    OnToolbarItemSelectionChangedEvent(this, new ToolbarTbItemSelectionEventArgs(PreviousTool, false));
                 }
                 if ((CurrentTool == null) && (OnClearedEvent != null))
                 {
@@ -182,13 +182,13 @@ namespace Solvelin.Toolbar
                 }
                 else
                 {
-                    if (XTool != sender)
+                    if (PreviousTool != sender)
                     {
                         if (CurrentTool == sender)
                         {
                             CurrentTool = null;
                         }
-                        XTool = MyItem;
+                        PreviousTool = MyItem;
                         ResetTool(false);
                     }
                 }

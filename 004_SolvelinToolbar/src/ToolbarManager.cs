@@ -13,7 +13,7 @@ namespace Solvelin.Toolbar
         public List<ToolbarManager> ToolbarManagerCollection { get; set; }
 
         public ToolbarItemTool CurrentTool { get; private set; }
-        private ToolbarItemTool XTool { get; set; }
+        private ToolbarItemTool PreviousTool { get; set; }
 
         public bool IsEnabled
         {
@@ -101,14 +101,14 @@ namespace Solvelin.Toolbar
 
         internal void ClearCurrentTool()
         {
-            XTool = CurrentTool;
+            PreviousTool = CurrentTool;
         }
 
         internal void ResetPreviousTool()
         {
-            if (XTool != null)
+            if (PreviousTool != null)
             {
-                XTool.IsSelected = false;
+                PreviousTool.IsSelected = false;
             }
         }
 

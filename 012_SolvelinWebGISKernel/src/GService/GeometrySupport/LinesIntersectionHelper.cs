@@ -166,22 +166,22 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometrySupport
     /// <param name="IsEnd">IsEnd</param>
     private void PointPosition(double X, double Y, double StartPointX, double StartPointY, double EndPointX, double EndPointY, out bool Intersection, out bool IsBegin, out bool IsEnd)
     {
-      int asd = 9;
-      double vrd1_x = Math.Round(X, asd);
-      double vrd2_y = Math.Round(Y, asd);
-      double vrd51_x = Math.Round(StartPointX, asd);
-      double vrd52_y = Math.Round(StartPointY, asd);
-      double vrd53_x = Math.Round(EndPointX, asd);
-      double vrd54_y = Math.Round(EndPointY, asd);
+      int decimals = 9;
+      double roundedX = Math.Round(X, decimals);
+      double roundedY = Math.Round(Y, decimals);
+      double roundedStartX = Math.Round(StartPointX, decimals);
+      double roundedStartY = Math.Round(StartPointY, decimals);
+      double roundedEndX = Math.Round(EndPointX, decimals);
+      double roundedEndY = Math.Round(EndPointY, decimals);
 
-      double v1 = Math.Abs(vrd1_x - vrd51_x);
-      double v2 = Math.Abs(vrd53_x - vrd1_x);
-      double v3 = Math.Abs(vrd53_x - vrd51_x);
-      double v4 = Math.Abs(vrd2_y - vrd52_y);
-      double v5 = Math.Abs(vrd54_y - vrd2_y);
-      double v6 = Math.Abs(vrd54_y - vrd52_y);
+      double v1 = Math.Abs(roundedX - roundedStartX);
+      double v2 = Math.Abs(roundedEndX - roundedX);
+      double v3 = Math.Abs(roundedEndX - roundedStartX);
+      double v4 = Math.Abs(roundedY - roundedStartY);
+      double v5 = Math.Abs(roundedEndY - roundedY);
+      double v6 = Math.Abs(roundedEndY - roundedStartY);
 
-      double tolerance = Math.Pow(10, -asd);
+      double tolerance = Math.Pow(10, -decimals);
       Intersection = ((Math.Abs(v1 + v2 - v3) <= tolerance) && (Math.Abs(v4 + v5 - v6) <= tolerance));
       IsBegin = (StartPointX == X && StartPointY == Y);
       IsEnd = (EndPointX == X && EndPointY == Y);

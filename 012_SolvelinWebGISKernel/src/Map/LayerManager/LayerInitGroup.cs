@@ -45,7 +45,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerManager
         private List<MapLayerProxy> _MapLayerProxyList;
 
 
-        private List<MapLayerProxy> _XLayerProxyList = new List<MapLayerProxy>();
+        private List<MapLayerProxy> _FailedLayerProxyList = new List<MapLayerProxy>();
 
         /// <summary>
         /// 圖層分組初始化器
@@ -106,7 +106,7 @@ namespace Solvelin.WebGIS.Kernel.Map.LayerManager
 
         private void Layer_InitializationFailed(MapLayerProxy sender, EventArgs e)
         {
-            _XLayerProxyList.Add(sender);
+            _FailedLayerProxyList.Add(sender);
         }
 
 
