@@ -41,7 +41,7 @@ namespace Solvelin.LogManager.Net
                 Elements =
                 {
                     new BinaryMessageEncodingBindingElement(),
-                    new HttpsTransportBindingElement {MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = 2147483647}
+                    new HttpsTransportBindingElement {MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = int.MaxValue}
                 }
             };
         }

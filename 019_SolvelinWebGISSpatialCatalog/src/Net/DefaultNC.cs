@@ -44,7 +44,7 @@ private static CustomBinding CreateBinding()
                 Elements =
                 {
                     new BinaryMessageEncodingBindingElement(),
-                    new HttpTransportBindingElement{MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = 2147483647}
+                    new HttpTransportBindingElement{MaxBufferSize = int.MaxValue, MaxReceivedMessageSize = int.MaxValue}
                 }
             };
         }
