@@ -18,8 +18,6 @@ namespace Solvelin.ArcGISRestExplorer.Net {
 
         private Timer _Timer;
 
-        private WebClient _WC;
-
         private List<WebClient> _WCs = new List<WebClient>();
 
         #endregion
@@ -59,11 +57,11 @@ namespace Solvelin.ArcGISRestExplorer.Net {
             this._Timer = new Timer(TimerCallback, null, timeout, timeout);
 
             foreach (var u in this._Uris) {
-                this._WC = new WebClient();
-                this._WCs.Add(this._WC);
-                this._WC.Encoding = Encoding.UTF8;
-                this._WC.DownloadStringCompleted += pWC_QueryFoldersCompleted;
-                this._WC.DownloadStringAsync(u);
+                var wc = new WebClient();
+                this._WCs.Add(wc);
+                wc.Encoding = Encoding.UTF8;
+                wc.DownloadStringCompleted += pWC_QueryFoldersCompleted;
+                wc.DownloadStringAsync(u);
             }
         }
 
