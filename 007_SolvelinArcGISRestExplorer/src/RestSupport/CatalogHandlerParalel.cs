@@ -10,17 +10,12 @@ namespace Solvelin.ArcGISRestExplorer.RestSupport {
         }
 
         protected override void QueryCatalogCompleted(System.Net.DownloadStringCompletedEventArgs e) {
-            if (e.Error != null || string.IsNullOrWhiteSpace(e.Result)) {
-                this.Catalog.Message = "Chyba při načítání katalogu.";
-                TryNotifyQueryCompleted();
-                return;
-            }
-
             //parsing JSON query
-            JObject jo;
-            try {
-                jo = JObject.Parse(e.Result);
-            } catch (Newtonsoft.Json.JsonReaderException) {
+            JObject jo = null;
+            if (e.Error == null && !string.IsNullOrWhiteSpace(e.Result)) {
+                try { jo = JObject.Parse(e.Result); } catch (Newtonsoft.Json.JsonReaderException) { }
+            }
+            if (jo == null) {
                 this.Catalog.Message = "Chyba při načítání katalogu.";
                 TryNotifyQueryCompleted();
                 return;
