@@ -61,9 +61,7 @@ namespace Solvelin.WebGIS.Kernel.Map
             if (_Map.ActualWidth == 0)
                 return;
 
-            _Map.Loaded -= Map_Loaded;
-            _Map.SizeChanged -= Map_SizeChanged;
-            SetMode();
+            Map_Loaded(sender, e);
         }
 
         void SetMode()
