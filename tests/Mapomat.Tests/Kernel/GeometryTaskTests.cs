@@ -90,6 +90,20 @@ namespace Mapomat.Tests.Kernel
         }
 
         [Fact]
+        public void Generalize_MovesOnlyWhatLiesInTheAreaOfThisCall()
+        {
+            var task = new GeneralizeAreaTask();
+            task.Generalize(new List<Graphic> { Line(0, 0, 10, 0, 11, 1, 20, 0) }, new Envelope(9, -2, 12, 2));
+            var line = Line(30, 0, 40, 0, 41, 1, 50, 0);
+            var outside = new Graphic() { Geometry = new MapPoint(60, 60) };
+
+            task.Generalize(new List<Graphic> { line, outside }, new Envelope(39, -2, 42, 2));
+
+            Assert.Equal(40.5, ((Polyline)line.Geometry).Paths[0][1].X, 6);
+            Assert.Equal(60, ((MapPoint)outside.Geometry).X);
+        }
+
+        [Fact]
         public void Snap_MovesAVertexOntoTheNearReferenceVertex()
         {
             var edited = Line(0, 0, 9.7, 0.2);

@@ -29,6 +29,7 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
         public TaskResult Generalize(List<Graphic> Graphics, Envelope DefArea)
         {
             _DefArea = DefArea;
+            _TargetPoints.Clear();
 
             //estimate central point to which geometry will be collapsed
             foreach (Graphic g in Graphics)
@@ -165,6 +166,11 @@ namespace Solvelin.WebGIS.Kernel.GService.GeometryTask
 
         private void UpdatePoint(MapPoint Point)
         {
+            if (!Point.Extent.Intersects(_DefArea))
+            {
+                return;
+            }
+
             Point.X = _CentralPoint.X;
             Point.Y = _CentralPoint.Y;
         }
