@@ -39,7 +39,7 @@ namespace Solvelin.WebGIS.Kernel.Query
                         lColumnLength = lColumn.Length < 1 ? CheckLength(lValues) : lColumn.Length;
                     }
 
-                    if (lColumnDataType != ShpEditor.Export.Data.DataAdapter.DataValueType.String)
+                    if (lColumnDataType == ShpEditor.Export.Data.DataAdapter.DataValueType.Number)
                     {
                         if (lColumn.FieldType == FieldType.Single || lColumn.FieldType == FieldType.Double)
                         {

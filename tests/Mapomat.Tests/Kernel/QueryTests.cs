@@ -73,9 +73,11 @@ namespace Mapomat.Tests.Kernel
         {
             var subLayer = new SubLayer(0, "0", "parcely", 0, 0) { FieldCollection = new SubLayerFieldCollection() };
             subLayer.FieldCollection.Fields.Add(new SubLayerField("VYMERA", "VYMERA", "VYMERA", ESRI.ArcGIS.Client.Field.FieldType.Double, 0));
-            var graphics = new[] { 12345d, 1.5, 870d }.Select(v => new Graphic() { Geometry = new MapPoint(v, 1), Attributes = { { "VYMERA", v } } }).ToList();
+            subLayer.FieldCollection.Fields.Add(new SubLayerField("DATUM", "DATUM", "DATUM", ESRI.ArcGIS.Client.Field.FieldType.Date, 0));
+            var graphics = new[] { 12345d, 1.5, 870d }.Select(v => new Graphic() { Geometry = new MapPoint(v, 1), Attributes = { { "VYMERA", v }, { "DATUM", "18.12.2026 10:30:00" } } }).ToList();
             var output = new SubLayerQueryOutput(subLayer, graphics, null);
             var columns = new Solvelin.WebGIS.Kernel.Query.QueryOutputToShpAdapter().CreateColumnColection(subLayer, QueryOutputViewHelper.PresentFeatures(output), false);
+            Assert.Equal(8, columns.FindColumn("DATUM").MaxLength);
 
             var data = new ShapeFileData();
             string err;
