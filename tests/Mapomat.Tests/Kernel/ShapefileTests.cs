@@ -60,6 +60,22 @@ namespace Mapomat.Tests.Kernel
         }
 
         [Fact]
+        public void WholeNumber_WithASignAndSpacesKeepsItsValue()
+        {
+            var columns = new XColumnCollection();
+            columns.AddColumn("KOD", DataAdapter.DataValueType.Number, true, 10, 0);
+            var point = new Graphic() { Geometry = new MapPoint(1, 2) };
+            point.Attributes["KOD"] = " -42 ";
+            var data = new ShapeFileData();
+            string err;
+            new WebShpManager().WriteSHP(new WebShapefileFactory().CreateWebSHP("kody.shp", columns, new List<Graphic> { point }), data, out err);
+
+            var shp = new ShapeFile();
+            shp.Read("kody", new MemoryStream(data["kody.shp"]), new MemoryStream(data["kody.dbf"]));
+            Assert.Equal(-42, System.Convert.ToDouble(shp.Features.Single().Attributes["KOD"]));
+        }
+
+        [Fact]
         public void PointLayer_ReadBackFromAZipArchive()
         {
             var points = new WebShapefileFactory().CreateWebSHP("body.shp", Columns(), new List<Graphic>

@@ -128,7 +128,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
         {
             string _t = cValue.Replace(",", ".");
             double _d;
-            if (double.TryParse(_t, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.NumberFormatInfo.InvariantInfo, out _d))
+            if (double.TryParse(_t, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.Integer, System.Globalization.NumberFormatInfo.InvariantInfo, out _d))
                 return _d;
             return double.NaN;
         }
@@ -136,7 +136,7 @@ namespace Solvelin.WebGIS.Kernel.ShpEditor.Export.Data
         private static long CreateInt(string cValue)
         {
             long _d;
-            if (long.TryParse(cValue, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.NumberFormatInfo.InvariantInfo, out _d))
+            if (long.TryParse(cValue, System.Globalization.NumberStyles.Integer, System.Globalization.NumberFormatInfo.InvariantInfo, out _d))
                 return _d;
             return 0;
         }
