@@ -58,7 +58,7 @@ namespace Solvelin.WebGIS.Kernel.MapDrawManagement.GeometryTask.Unit
         {
             if (RemoveSourceGraphics)
             {
-                DeleteSelectedGraphics();
+                DeleteOldGraphics(_Graphics);
             }
             
             DrawGraphics(Result);
