@@ -94,8 +94,8 @@ namespace Solvelin.WebGIS.Kernel.GBuilder.GeometryPickers
           {
             cSBSkipped.AppendLine(_Value.Trim());
           }
-          ShowSkippedRecords(cSBSkipped.ToString());
         }
+        ShowSkippedRecords(cSBSkipped.ToString());
       }
       catch (Exception ex)
       {
