@@ -82,6 +82,10 @@ namespace Solvelin.WPFTools.Controls
             }
             else
             {
+                if (OnEndProcedure != null)
+                {
+                    OnEndProcedure();
+                }
                 OnEndProcedure = null;
                 AdornerPointer.Visibility = System.Windows.Visibility.Collapsed;
             }
