@@ -378,9 +378,11 @@ namespace Solvelin.WPFTools.Controls.Rtb
 
         /// <summary>
         /// Replaces each paragraph that has a run containing CR or LF with one new paragraph per
-        /// line piece of those runs, each holding a single unstyled Run, placed where the old
-        /// paragraph was. ParagraphID tracks the current index in the live collection, which grows
-        /// as pieces are inserted.
+        /// line: the line pieces of those runs become unstyled Runs, and the paragraph's other
+        /// inlines keep their style in the line they stood on; the new paragraphs are placed where
+        /// the old paragraph was. A block that is no paragraph (a pasted list or table) first
+        /// becomes a paragraph of its text. ParagraphID tracks the current index in the live
+        /// collection, which grows as pieces are inserted.
         /// </summary>
         private void CheckParagraphs()
         {
@@ -390,36 +392,63 @@ namespace Solvelin.WPFTools.Controls.Rtb
             // loop.
             foreach (Block Bl in v_Rtb.Document.Blocks.ToArray())
             {
-                Paragraph Par = (Paragraph)Bl;
+                Paragraph Par = Bl as Paragraph;
+                if (Par == null)
+                {
+                    Par = new Paragraph(new Run(new TextRange(Bl.ContentStart, Bl.ContentEnd).Text.TrimEnd('\r', '\n')));
+                    v_Rtb.Document.Blocks.InsertBefore(Bl, Par);
+                    v_Rtb.Document.Blocks.Remove(Bl);
+                }
                 bool ChangePar = false;
-                List<Paragraph> NewParagraphs = new List<Paragraph>();
+                List<Paragraph> NewParagraphs = new List<Paragraph>() { new Paragraph() };
+                // Each inline with the new paragraph of its line, moved there only if the paragraph is split.
+                List<KeyValuePair<Paragraph, Inline>> LineInlines = new List<KeyValuePair<Paragraph, Inline>>();
                 foreach (Inline I in Par.Inlines.ToArray())
                 {
-                    if (I is System.Windows.Documents.Run)
+                    System.Windows.Documents.Run R = I as System.Windows.Documents.Run;
+                    if (R != null && ((R.Text.Contains('\r')) || (R.Text.Contains('\n'))))
                     {
-                        System.Windows.Documents.Run R = I as System.Windows.Documents.Run;
-                        if ((R.Text.Contains('\r')) || (R.Text.Contains('\n')))
+                        ChangePar = true;
+                        string[] lParagraphs = R.Text.Split(new string[] { "\r\n", "\n", "\r" },
+                                StringSplitOptions.None);
+                        LineInlines.Add(new KeyValuePair<Paragraph, Inline>(NewParagraphs.Last(), new Run() { Text = lParagraphs[0] }));
+                        foreach (string s in lParagraphs.Skip(1))
                         {
-                            ChangePar = true;
-                            string[] lParagraphs = R.Text.Split(new string[] { "\r\n", "\n", "\r" },
-                                    StringSplitOptions.None);
-                            foreach (string s in lParagraphs)
-                            {
-                                Paragraph NewPar = new Paragraph();
-                                NewPar.Inlines.Add(new Run() { Text = s });
-                                NewParagraphs.Add(NewPar);
-                            }
+                            Paragraph NewPar = new Paragraph();
+                            LineInlines.Add(new KeyValuePair<Paragraph, Inline>(NewPar, new Run() { Text = s }));
+                            NewParagraphs.Add(NewPar);
                         }
+                    }
+                    else
+                    {
+                        LineInlines.Add(new KeyValuePair<Paragraph, Inline>(NewParagraphs.Last(), I));
                     }
                 }
                 if (ChangePar)
                 {
+                    foreach (KeyValuePair<Paragraph, Inline> LineInline in LineInlines)
+                    {
+                        if (LineInline.Value.Parent == Par)
+                        {
+                            Par.Inlines.Remove(LineInline.Value);
+                        }
+                        LineInline.Key.Inlines.Add(LineInline.Value);
+                    }
                     v_Rtb.Document.Blocks.Remove(Par);
                     foreach (Paragraph NewPar in NewParagraphs)
                     {
                         // After the removal the block at ParagraphID is the one that followed Par,
-                        // so inserting before it keeps the pieces in order at Par's place.
-                        v_Rtb.Document.Blocks.InsertBefore(v_Rtb.Document.Blocks.ElementAtOrDefault(ParagraphID), NewPar);
+                        // so inserting before it keeps the pieces in order at Par's place; after the
+                        // last block they are added at the end.
+                        Block NextBlock = v_Rtb.Document.Blocks.ElementAtOrDefault(ParagraphID);
+                        if (NextBlock == null)
+                        {
+                            v_Rtb.Document.Blocks.Add(NewPar);
+                        }
+                        else
+                        {
+                            v_Rtb.Document.Blocks.InsertBefore(NextBlock, NewPar);
+                        }
                         ParagraphID++;
                     }
                 }
