@@ -33,22 +33,24 @@ namespace Solvelin.WebGIS.ServiceLayer.Mar {
         }
         protected override void client_UploadStringCompleted(object sender, UploadStringCompletedEventArgs e) {
             Exception ex;
-            // Failures fall through silently here; unlike the base handler, Failed is not called.
+            // A failed request, or a reply without URLToImage, is raised with no URL, so that the
+            // layer's callback is still called.
+            string Url = null;
             if (!CheckForError(e, out ex)) {
                 // Without a subscriber the response is not even parsed.
                 if (OnUrlExtracted != null) {
-                    string Url = ExtractImageURL(e.Result);
+                    string ImageUrl = ExtractImageURL(e.Result);
 
-                    // An empty or missing URLToImage raises no event at all.
-                    if (!string.IsNullOrWhiteSpace(Url)) {
+                    if (!string.IsNullOrWhiteSpace(ImageUrl)) {
                         string BaseUrl = URL.Substring(0, URL.LastIndexOf("/"));
 
-                        Url = string.Format("{0}{1}", BaseUrl, Url.Substring(Url.LastIndexOf("/")));
-
-                        OnUrlExtracted(this, new MarMapImageEventArgs(
-                            Url, _Extent, _Width, _Height, _Procedure));
+                        Url = string.Format("{0}{1}", BaseUrl, ImageUrl.Substring(ImageUrl.LastIndexOf("/")));
                     }
                 }
+            }
+            if (OnUrlExtracted != null) {
+                OnUrlExtracted(this, new MarMapImageEventArgs(
+                    Url, _Extent, _Width, _Height, _Procedure));
             }
         }
         private string ExtractImageURL(string ArcXMLString)

@@ -35,15 +35,20 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
         protected override void client_UploadStringCompleted(object sender, UploadStringCompletedEventArgs e)
         {
             Exception DownloadError;
-            // With no subscriber the reply is never parsed. A failed request raises nothing.
+            // With no subscriber the reply is never parsed. A failed request, or a reply without an
+            // image URL, is raised with no URL, so that the layer's callback is still called.
+            string ProxiedImageUrl = null;
             if (!CheckForError(e, out DownloadError) && OnUrlExtracted != null)
             {
                 string ImageURL = ExtractImageURL(e.Result);
                 if (!string.IsNullOrWhiteSpace(ImageURL))
                 {
-                    string ProxiedImageUrl = UriProxyHandler.PrefixProxy(ImageURL, _ProxyUrl); 
-                    OnUrlExtracted(this, new IMSMapImageEventArgs(ProxiedImageUrl, _Extent, _Width, _Height, _Procedure));
+                    ProxiedImageUrl = UriProxyHandler.PrefixProxy(ImageURL, _ProxyUrl); 
                 }
+            }
+            if (OnUrlExtracted != null)
+            {
+                OnUrlExtracted(this, new IMSMapImageEventArgs(ProxiedImageUrl, _Extent, _Width, _Height, _Procedure));
             }
         }
 
@@ -51,7 +56,16 @@ namespace Solvelin.WebGIS.ServiceLayer.IMS.ArcXML
         {
             // Takes the url of the OUTPUT child of the first IMAGE element. A missing url
             // attribute casts to null, and the caller then treats it like an empty URL.
-            var ImagePath = from pElement in XDocument.Parse(ArcXMLString).Descendants("IMAGE")
+            XDocument Reply;
+            try
+            {
+                Reply = XDocument.Parse(ArcXMLString);
+            }
+            catch (System.Xml.XmlException)
+            {
+                return "";
+            }
+            var ImagePath = from pElement in Reply.Descendants("IMAGE")
                             select pElement.Element("OUTPUT").Attribute("url");
             string Result = "";
             if (ImagePath.Count() > 0) 
